@@ -1,0 +1,13 @@
+/*
+ * Serializable exception with a single constructor that takes only a message.
+ */
+using System;
+
+namespace VelreFen.QuickStep.Common.Exception
+{
+    [Serializable]
+    public class SequencerException : System.Exception
+    {
+        public SequencerException(string message) : base(message) { }
+    }
+}
