@@ -10,8 +10,8 @@
  */
 using System;
 using System.Collections.Generic;
-using Seldanor.QuickStep.Visa;
-using Seldanor.QuickStep.CommunicationChannel;
+using VelreFen.QuickStep.Visa;
+using VelreFen.QuickStep.CommunicationChannel;
 using VelreFen.QuickStep.Abstraction.Enumerations;
 using VelreFen.QuickStep.Abstraction.Runtime;
 using VelreFen.QuickStep.Common.Runtime;
@@ -1060,7 +1060,7 @@ namespace VelreFen.QuickStep.Common
                     SendLogExecution("Emulation mode write: " + writeStr);
                     SendLogExecution("Emulation mode read: " + emulationModeReadStr);
                 }
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1081,7 +1081,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode read: " + emulationModeReadStr);
                 }
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1101,7 +1101,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode write: " + writeStr);
                 }
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1123,7 +1123,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode write some binary data with the length " + writeLength);
                 }
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1142,7 +1142,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode write: " + writeStr);
                 }
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1215,7 +1215,7 @@ namespace VelreFen.QuickStep.Common
             // Emulation reports success without any error queue being saved.
             if (GetEmulationMode())
             {
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1241,7 +1241,7 @@ namespace VelreFen.QuickStep.Common
             // and attrValue.
             if (GetEmulationMode())
             {
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1255,7 +1255,7 @@ namespace VelreFen.QuickStep.Common
             if (GetEmulationMode())
             {
                 attrValue = emulationModeAttrValue;
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1282,7 +1282,7 @@ namespace VelreFen.QuickStep.Common
                 // size 0 and a zero pointer, which a caller must not read from.
                 sizeData = emulationModeSizeData;
                 readData = emulationModeReadPtr;
-                return (int)VisaStatusCode.VI_SUCCESS;
+                return (int)VisaStatusConstants.VI_SUCCESS;
             }
             else
             {

@@ -107,7 +107,7 @@ namespace VelreFen.QuickStep.Visa
             if (status >= 0)
             {
                 //Initially set a timeout
-                status |= VisaDevice.SetAttribute(instrumentSession, (uint)Attribute.VI_ATTR_TMO_VALUE, 2000);
+                status |= VisaDevice.SetAttribute(instrumentSession, (uint)VisaStatusConstants.VI_ATTR_TMO_VALUE, 2000);
 
                 // The link type is chosen by substring: "SOCKET" must be upper case, while HiSLIP
                 // matches all upper or all lower case. These calls go through this class's
@@ -115,15 +115,15 @@ namespace VelreFen.QuickStep.Visa
                 // and disabled for HiSLIP, which decides whether Write appends LF.
                 if (resource.Contains("SOCKET"))
                 {
-                    status |= SetAttribute(id, (uint)Attribute.VI_ATTR_TCPIP_NODELAY, (ulong)Boolean.VI_TRUE);
-                    status |= SetAttribute(id, (uint)Attribute.VI_ATTR_TERMCHAR_EN, (ulong)Boolean.VI_TRUE);
-                    status |= SetAttribute(id, (uint)Attribute.VI_ATTR_TERMCHAR, 10); // 10 = LF
+                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TCPIP_NODELAY, (ulong)VisaStatusConstants.VI_TRUE);
+                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN, (ulong)VisaStatusConstants.VI_TRUE);
+                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR, 10); // 10 = LF
                 }
                 else if (resource.Contains("HISLIP") || resource.Contains("hislip"))
                 {
                     // This section is to be executed for hislip only but no other kinds of interface
-                    status |= SetAttribute(id, 1073677056u, (ulong)Boolean.VI_TRUE); // VI_ATTR_TCPIP_HISLIP_OVERLAP_EN
-                    status |= SetAttribute(id, (uint)Attribute.VI_ATTR_TERMCHAR_EN, (ulong)Boolean.VI_FALSE);
+                    status |= SetAttribute(id, 1073677056u, (ulong)VisaStatusConstants.VI_TRUE); // VI_ATTR_TCPIP_HISLIP_OVERLAP_EN
+                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN, (ulong)VisaStatusConstants.VI_FALSE);
                 }
             }
             else
@@ -207,9 +207,9 @@ namespace VelreFen.QuickStep.Visa
             if (instrumentSession != 0)
             {
                 // Update local variables according to changes for aliases
-                if (name == (uint)Attribute.VI_ATTR_TERMCHAR_EN)
+                if (name == (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN)
                     terminationCharEnabled = value == 0 ? false : true;
-                else if (name == (uint)Attribute.VI_ATTR_TERMCHAR)
+                else if (name == (uint)VisaStatusConstants.VI_ATTR_TERMCHAR)
                     terminationChar = value;
 
                 // The value is narrowed to uint for the native call, so only its low 32 bits reach

@@ -3,7 +3,7 @@
  */
 using System;
 
-namespace VelreFen.QuickStep.Common.Exception
+namespace VelreFen.QuickStep.Common.Exceptions
     {
         [Serializable]
         public class BlockException : System.Exception

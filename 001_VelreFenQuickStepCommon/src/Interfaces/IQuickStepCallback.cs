@@ -2,7 +2,6 @@
  * Declares the callback that routes a received message, with its raw data and replier pointers,
  * and a lookup of a block by its ID.
  */
-using VelreFen.QuickStep.Abstraction.Message;
 using System;
 
 namespace VelreFen.QuickStep.Common.Interfaces

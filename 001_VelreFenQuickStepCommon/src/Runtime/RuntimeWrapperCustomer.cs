@@ -53,6 +53,60 @@ namespace VelreFen.QuickStep.Common.Runtime
         }
 
         /// <summary>
+        /// The raw and string message forms return at once as well; a sync send answers
+        /// IntPtr.Zero, since no runtime is there to reply.
+        /// </summary>
+        public override void SendAsyncMsg(string PortId, string Command)
+        {
+        }
+        public override void SendAsyncMsgData(string PortId, string Command, IntPtr MessageData, IntPtr UserData, int size)
+        {
+        }
+        public override void SendAsyncMsgString(string PortId, string Command, string Data)
+        {
+        }
+        public override void SendAsyncReplyMsg(string PortId, string Command)
+        {
+        }
+        public override void SendAsyncReplyMsgData(string PortId, string Command, IntPtr MessageData, IntPtr UserData, int size)
+        {
+        }
+        public override void SendAsyncReplyMsgString(string PortId, string Command, string Data)
+        {
+        }
+        public override void SendReplyMsg(ref IntPtr Replier, string Identity, string ReplyMsg)
+        {
+        }
+        public override void SendReplyMsgString(ref IntPtr Replier, string Identity, string ReplyMsg)
+        {
+        }
+        public override void SendReplyMsgData(ref IntPtr Replier, string Identity, IntPtr MessageData, IntPtr UserData, int size)
+        {
+        }
+        public override IntPtr SendSyncMsg(string PortId, string Command)
+        {
+            return IntPtr.Zero;
+        }
+        public override IntPtr SendSyncMsgData(string PortId, string Command, IntPtr MessageData, IntPtr UserData, int size)
+        {
+            return IntPtr.Zero;
+        }
+        public override IntPtr SendSyncMsgString(string PortId, string Command, string Data)
+        {
+            return IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// The DUT folder belongs to the host, so setting it throws like the other host-only
+        /// services.
+        /// </summary>
+        public override void SendSyncSetDutFolderName(string folderName)
+        {
+            throw new Exception(
+                "The executed method " + MethodBase.GetCurrentMethod().Name + " is currently not supported in DLL mode without QuickStep environment. Please do not use this function in DLL mode.");
+        }
+
+        /// <summary>
         /// Constructor
         /// </summary>
         public RuntimeWrapperCustomer(IBlockDefinitionBase blockDefBase)
