@@ -19,16 +19,16 @@ namespace VelreFen.QuickStep.Common.Resource
 			{
 				var name = Path.GetFileName(resource);
                 // Example: with block type Foo, resource Foo.ResourceFiles.assets.logo.png is
-                // written to to\QuickStep\blockId\dist\assets\logo.png; every "assets." in the
-                // name is removed.
-                var folder = to + @"\QuickStep\" + block.GetBlockId() + @"\dist\";
+                // written to to/QuickStep/blockId/dist/assets/logo.png, with the platform's
+                // separators; every "assets." in the name is removed.
+                var folder = string.Join(Path.DirectorySeparatorChar.ToString(), to, "QuickStep", block.GetBlockId(), "dist", "");
                 if (name.Contains("assets."))
                 {
 					name = name.Replace("assets.", string.Empty);
-                    folder += @"assets\";
+                    folder += "assets" + Path.DirectorySeparatorChar;
                 }
 
-                // The folder path ends in a backslash, so Directory is the folder itself, and
+                // The folder path ends in a separator, so Directory is the folder itself, and
                 // Create makes every missing level.
                 new FileInfo(folder).Directory.Create();
                 using (var file = File.Create(folder + name.Replace(block.GetBlockTypeName() + ".ResourceFiles.", string.Empty)))
