@@ -3503,9 +3503,8 @@ namespace VelreFen.QuickStep.Common.Runtime
         public override void SendAsyncMsgString(String PortId, String Command, String data)
         {
             String BlockId = GetBlockId();
-            RuntimeFunctionType func = RuntimeFunctionType.SendAsyncMsgData;
-            // The string form is sent under the SendAsyncMsgData function id, with the data as a
-            // fourth terminated string in place of header and user data.
+            RuntimeFunctionType func = RuntimeFunctionType.SendAsyncMsgString;
+            // Layout: block id, port id, command and data, each UTF-8 with a terminator.
             byte[] data2 = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(data) + 1];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data2, ref bufferIndex, (int)func);
@@ -3678,9 +3677,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
             // get data
             IntPtr retval = Marshal.AllocHGlobal(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1);
-            // This copy starts SizeOf(MsgDataBase) bytes into the payload; the length rule and
-            // caller ownership match SendSyncMsg.
-            CopyMemory(retval, IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase))), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
+            // The copy offset, the length rule and caller ownership match SendSyncMsg.
+            CopyMemory(retval, IntPtr.Add(valueFromRuntime, 25), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -3927,10 +3925,10 @@ namespace VelreFen.QuickStep.Common.Runtime
             IntPtr valueFromRuntime = IntPtr.Zero;
             ReadRuntimeExecutionData(ref valueFromRuntime);
 
-            // R is constructed from a pointer SizeOf(MsgDataBase) bytes into the payload, before
-            // FreeChannelMemory; its constructor must take a single IntPtr, otherwise Activator
-            // throws MissingMethodException.
-            IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)));
+            // R is constructed from a pointer 25 bytes into the payload, as in WaitForAsyncReply<R>,
+            // before FreeChannelMemory; its constructor must take a single IntPtr, otherwise
+            // Activator throws MissingMethodException.
+            IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, 25);
             object retval = Activator.CreateInstance(typeof(R), (object)ptrDatabase);
 
             RuntimeChannel.FreeChannelMemory();
