@@ -5,6 +5,7 @@
  *   step: msg:PORT:COMMAND:DATA | check | catch
  */
 using System;
+using System.Text;
 
 namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
 {
@@ -26,10 +27,11 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
                     switch (step[0])
                     {
                         case "msg":
-                            runtime.SendMessage(step[1], step[2], step.Length > 3 ? step[3] : "");
+                            runtime.Print("MessageArrived replied: " + runtime.SendMessage(step[1], step[2], step.Length > 3 ? step[3] : ""));
                             break;
                         case "check":
-                            runtime.Print("CheckBlock reply: " + BitConverter.ToString(runtime.CheckBlock()));
+                            byte[] check = runtime.CheckBlock();
+                            runtime.Print("CheckBlock reply: code " + BitConverter.ToInt32(check, 0) + ", '" + Encoding.ASCII.GetString(check, 4, check.Length - 4).TrimEnd('\0') + "'");
                             break;
                         case "catch":
                             runtime.Catch();

@@ -130,13 +130,14 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
         }
 
         /// <summary>
-        /// Sends a CheckBlock query; returns the user data of the reply header, which holds the
-        /// block's ReplyCheckBlockType.
+        /// Sends a CheckBlock query for the hosted block or the given block id; returns the user
+        /// data of the reply header, which holds the block's ReplyCheckBlockType.
         /// </summary>
-        public byte[] CheckBlock()
+        public byte[] CheckBlock(string blockId = null)
         {
-            Print("CheckBlock " + BlockId);
-            Request reply = CallBlock(new Packer().Int((int)BlockCallFunctionType.BlockQueryCheck).String(BlockId).ToArray());
+            blockId = blockId ?? BlockId;
+            Print("CheckBlock " + blockId);
+            Request reply = CallBlock(new Packer().Int((int)BlockCallFunctionType.BlockQueryCheck).String(blockId).ToArray());
             reply.Skip(Marshal.SizeOf(typeof(MsgDataBase)) - 1);
             return reply.Rest();
         }

@@ -250,12 +250,15 @@ namespace VelreFen.QuickStep.Common.Runtime
                                 // The identity string is the last field; it gets the same bounds
                                 // and terminator checks as the leading strings.
                                 String Identity = ReadAnsiString(dataSendFunction, functionData, kind);
-                                // ReplyIdentity starts at zero and is the value tested when the
-                                // second reply byte is built.
+                                // ReplyIdentity starts at zero; reflection writes the callback's
+                                // out value into the argument array, from which it is read back
+                                // before the second reply byte is built.
                                 IntPtr ReplyIdentity = IntPtr.Zero;
 
                                 // callback from interface
-                                callBackMethod.Invoke(null, new Object[] { PortId, RcvCommand, TempBlockId, TempBlockType, dataSendFunction2, dataFunction, Identity, ReplyIdentity });
+                                Object[] callBackArgs = new Object[] { PortId, RcvCommand, TempBlockId, TempBlockType, dataSendFunction2, dataFunction, Identity, ReplyIdentity };
+                                callBackMethod.Invoke(null, callBackArgs);
+                                ReplyIdentity = (IntPtr)callBackArgs[7];
 
                                 // The success reply is two bytes: a true status byte, then a flag
                                 // that is true only when ReplyIdentity is non-zero.
@@ -293,8 +296,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
                                     // The returned ReplyCheckBlockType is marshaled into a
                                     // temporary unmanaged buffer of its marshaled size so its
-                                    // bytes can be moved into the UserData array of a fresh
-                                    // header.
+                                    // bytes can be copied behind the fixed part of a fresh
+                                    // header, where its UserData starts.
                                     int base_size = Marshal.SizeOf(typeof(ReplyCheckBlockType));
                                     IntPtr pReply = Marshal.AllocHGlobal(base_size);
                                     Marshal.StructureToPtr(msg, pReply, false);
@@ -303,15 +306,16 @@ namespace VelreFen.QuickStep.Common.Runtime
                                     // SizeOf(MsgDataBase) plus base_size minus one, so a 12-byte
                                     // reply makes it 11 bytes longer than the bare header.
                                     MsgDataBase databaseExtra = SetMsgDataBaseCheckBlock(base_size);
-                                    Marshal.Copy(pReply, databaseExtra.UserData, 0, base_size);
-                                    // The temporary buffer is released as soon as its bytes have
-                                    // been copied into UserData.
-                                    Marshal.FreeHGlobal(pReply);
 
-                                    // The filled header is marshaled again, into a second buffer
-                                    // of StructSize bytes that becomes the body of the reply.
+                                    // The header is marshaled into a second buffer of StructSize
+                                    // bytes that becomes the body of the reply; the reply bytes
+                                    // then fill it from UserData on.
                                     IntPtr pUsrData = Marshal.AllocHGlobal(databaseExtra.StructSize);
                                     Marshal.StructureToPtr(databaseExtra, pUsrData, false);
+                                    CopyMemory(IntPtr.Add(pUsrData, Marshal.SizeOf(typeof(MsgDataBase)) - 1), pReply, (uint)base_size);
+                                    // The temporary buffer is released as soon as its bytes have
+                                    // been copied.
+                                    Marshal.FreeHGlobal(pReply);
 
                                     // 1 byte return code + sizeof msg base size
                                     replyDataSize = sizeof(byte) + (databaseExtra.StructSize);
@@ -730,9 +734,11 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             RuntimeFunctionType func = RuntimeFunctionType.SetGlobalScpiDebugLevel;
             String BlockId = GetBlockId();
-            byte[] data = new byte[sizeof(RuntimeFunctionType)];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + sizeof(eScpiDebugLevel)];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
+            MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)Level);
             WriteRuntimeExecutionFunction(data);
 
             IntPtr retval = IntPtr.Zero;
@@ -772,10 +778,11 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             RuntimeFunctionType func = RuntimeFunctionType.SetBlockLogLevel;
             String BlockId = GetBlockId();
-            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + sizeof(eLogLevel)];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
             MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)Level);
             WriteRuntimeExecutionFunction(data);
 
             IntPtr retval = IntPtr.Zero;
