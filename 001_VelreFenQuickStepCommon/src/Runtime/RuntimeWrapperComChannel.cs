@@ -1961,7 +1961,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override void VisaResetStatus(int VisaConnId)
         {
-            RuntimeFunctionType func = RuntimeFunctionType.VisaSpollConn;
+            RuntimeFunctionType func = RuntimeFunctionType.VisaResetStatus;
             byte[] data = new byte[sizeof(RuntimeFunctionType) + sizeof(int)];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
@@ -2033,9 +2033,9 @@ namespace VelreFen.QuickStep.Common.Runtime
 
             int retVal = Marshal.ReadInt32(valueFromRuntime);
             valueFromRuntime = IntPtr.Add(valueFromRuntime, 4);
-            // The address of the payload after the status int is written into the first
-            // pointer-size bytes of readStr; the data bytes themselves are not copied here.
-            Marshal.WriteIntPtr(readStr, valueFromRuntime);
+            // The BufferSize data bytes after the status int are copied into readStr before the
+            // reply memory is freed.
+            CopyMemory(readStr, valueFromRuntime, (uint)BufferSize);
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -2410,7 +2410,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override int SnpReadFile(int ReaderId, String Path)
         {
-            RuntimeFunctionType func = RuntimeFunctionType.SnpGetPhase;
+            RuntimeFunctionType func = RuntimeFunctionType.SnpReadFile;
             byte[] data = new byte[sizeof(RuntimeFunctionType) + sizeof(int) + Encoding.UTF8.GetByteCount(Path) + 1];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
