@@ -117,6 +117,8 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
         public bool SendMessage(string portId, string command, string userData, MessageHeader header = null, string identity = "runtime")
         {
             header = header ?? new MessageHeader();
+            CurrentPortId = portId;
+            CurrentHeader = header;
             byte[] user = Encoding.UTF8.GetBytes(userData ?? "");
             long replier = Interlocked.Increment(ref NextReplier);
             var data = new Packer().Int((int)BlockCallFunctionType.MessageArrived)
