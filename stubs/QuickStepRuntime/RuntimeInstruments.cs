@@ -128,7 +128,8 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
                 bool appendIterationId = request.Bool();
                 string folder = Path.Combine(TraceFolder, request.String());
                 // TraceName_BlockName_BlockID_PortID_StepID, then _RepNum_LayerLevel_SweepId when
-                // the iteration id is appended.
+                // the iteration id is appended: the block name is the one it was hosted under, port
+                // and step (sequence id) those of the message being delivered, if any.
                 string name = string.Join("_", trace.Name, BlockId, blockId, CurrentPortId, CurrentHeader.SeqId);
                 if (appendIterationId)
                 {
