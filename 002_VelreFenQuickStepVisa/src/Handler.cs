@@ -98,16 +98,17 @@ namespace VelreFen.QuickStep.Visa
                 throw new Exception($"Handle could not created. VISA returned '{hex}'");
             }
 
-            // The caller's timeout is only the open timeout given to viOpen; the I/O timeout is
-            // then set to a fixed 2000 ms whatever that argument was. Status is assigned here, not
-            // OR-ed.
+            // The caller's timeout is given to viOpen and then set as the I/O timeout. Status is
+            // assigned here, not OR-ed.
             status = VisaDevice.Open(session, resource, 0, timeout, ref instrumentSession);
             // Only a successful open configures the session; every failure in the else branch
             // throws instead of returning.
             if (status >= 0)
             {
+                // The session handle is the connection id handed out.
+                id = (int)instrumentSession;
                 //Initially set a timeout
-                status |= VisaDevice.SetAttribute(instrumentSession, (uint)VisaStatusConstants.VI_ATTR_TMO_VALUE, 2000);
+                status |= VisaDevice.SetAttribute(instrumentSession, (uint)VisaStatusConstants.VI_ATTR_TMO_VALUE, timeout);
 
                 // The link type is chosen by substring: "SOCKET" must be upper case, while HiSLIP
                 // matches all upper or all lower case. These calls go through this class's

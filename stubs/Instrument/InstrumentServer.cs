@@ -54,9 +54,9 @@ namespace VelreFen.QuickStep.Stubs.Instrument
                     new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception ex) when (ex is SocketException || ex is ObjectDisposedException)
             {
-                // The listener was stopped by Dispose.
+                // The listener was stopped by Dispose, during or before an accept.
             }
         }
 

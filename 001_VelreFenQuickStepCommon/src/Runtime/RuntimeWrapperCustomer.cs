@@ -112,6 +112,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         public RuntimeWrapperCustomer(IBlockDefinitionBase blockDefBase)
             : base(blockDefBase)
         {
+            Path = Utility.GetAssemblyDirectory();
 	    }
 
         /// <summary>
@@ -143,8 +144,8 @@ namespace VelreFen.QuickStep.Common.Runtime
         }
 
         /// <summary>
-        /// Reading the global log level throws, while SetBlockLogLevel below stores a block-level
-        /// value through BlockDefBase.
+        /// Reading the global log level throws, while SetBlockLogLevel below accepts the level the
+        /// block definition has already stored.
         /// </summary>
         public override eLogLevel GetGlobalLogLevel()
         {
@@ -157,9 +158,8 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// </summary>
         public override void SetBlockLogLevel(eLogLevel Level)
         {
-            // Stored on the block definition rather than CustomerRT, so this works before
-            // LoadCustomerRuntime has been called.
-            BlockDefBase.SetBlockLogLevel(Level);
+            // The block definition has stored the level before calling here, and CustomerRT
+            // filters by it, so nothing is left to do.
         }
 
         public override void SetGlobalScpiDebugLevel(eScpiDebugLevel Level)
@@ -272,7 +272,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             }
             else
             {
-                CustomerRT.SendLogConsole(eLogLevel.LOG_LEVEL_INFO, Text);
+                CustomerRT.SendLogConsole(LogLvl, Text);
             }
         }
 
@@ -1011,7 +1011,7 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override void SetDirtyAllParameters(int DeviceControlId)
         {
-            // Marks every stored entry dirty, and each stays dirty until its next SetDeviceParam
+            // Marks that control's entries dirty, and each stays dirty until its next SetDeviceParam
             // write. Example: after SetDeviceParamInt(1, "N", 5), calling this with 1 makes
             // GetDeviceParamDirtyFlag(1, "N") return true until SetDeviceParamInt(1, "N", …) runs
             // again.
@@ -1019,7 +1019,8 @@ namespace VelreFen.QuickStep.Common.Runtime
             {
                 // Only each entry's flag changes, not the dictionary itself, so changing values
                 // inside this foreach does not invalidate the enumerator.
-                Item.Value.Dirty = true;
+                if (Item.Key.StartsWith(DeviceControlId + "_"))
+                    Item.Value.Dirty = true;
             }
         }
 
