@@ -161,7 +161,9 @@ namespace VelreFen.QuickStep.Tests
                 block.SetDirtyAllParameters(1);
                 Assert.True(block.GetDeviceParamDirtyFlag(1, "Freq"));
                 Assert.False(block.GetDeviceParamDirtyFlag(2, "On"));
-                Assert.Equal(1.5e9, block.GetDeviceParamDouble(1, "Freq"));
+                bool dirty = false;
+                Assert.Equal(1.5e9, block.GetDeviceParamDouble(1, "Freq", ref dirty));
+                Assert.True(dirty);
                 Assert.Contains("Device Parameter Freq was dirty. Original Value was returned.", console.Text);
                 block.SetDeviceParamDouble(1, "Freq", 2e9);
                 block.SetDeviceParamDirtyFlag(2, "On", true);

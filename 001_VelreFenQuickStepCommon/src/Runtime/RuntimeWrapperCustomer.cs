@@ -823,11 +823,12 @@ namespace VelreFen.QuickStep.Common.Runtime
         public override bool GetDeviceParamBool(int DeviceControlId, string DeviceParameterId, ref bool IsDirty)
         {
             string Id = DeviceControlId + "_" + DeviceParameterId;
-            // A present key always returns its stored value; dirtiness only adds a log line
-            // through SendLogExecution. That log line goes to the console until a runtime is
-            // loaded.
+            // A present key always returns its stored value and hands its dirty flag back through
+            // IsDirty; dirtiness also adds a log line through SendLogExecution. That log line goes
+            // to the console until a runtime is loaded.
             if (DeviceParams.ContainsKey(Id))
             {
+                IsDirty = DeviceParams[Id].Dirty;
                 // The cast means that reading a key stored under another value type throws
                 // InvalidCastException, just as the setters do.
                 if (((DeviceParam<bool>)DeviceParams[Id]).Dirty)
@@ -856,6 +857,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             string Id = DeviceControlId + "_" + DeviceParameterId;
             if (DeviceParams.ContainsKey(Id))
             {
+                IsDirty = DeviceParams[Id].Dirty;
                 if (((DeviceParam<byte>)DeviceParams[Id]).Dirty)
                 {
                     SendLogExecution("Device Parameter " + DeviceParameterId + " was dirty. Original Value was returned.");
@@ -881,6 +883,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             string Id = DeviceControlId + "_" + DeviceParameterId;
             if (DeviceParams.ContainsKey(Id))
             {
+                IsDirty = DeviceParams[Id].Dirty;
                 if (((DeviceParam<sbyte>)DeviceParams[Id]).Dirty)
                 {
                     SendLogExecution("Device Parameter " + DeviceParameterId + " was dirty. Original Value was returned.");
@@ -910,6 +913,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             string Id = DeviceControlId + "_" + DeviceParameterId;
             if (DeviceParams.ContainsKey(Id))
             {
+                IsDirty = DeviceParams[Id].Dirty;
                 if (((DeviceParam<string>)DeviceParams[Id]).Dirty)
                 {
                     SendLogExecution("Device Parameter " + DeviceParameterId + " was dirty. Original Value was returned.");
@@ -936,6 +940,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             string Id = DeviceControlId + "_" + DeviceParameterId;
             if (DeviceParams.ContainsKey(Id))
             {
+                IsDirty = DeviceParams[Id].Dirty;
                 if (((DeviceParam<double>)DeviceParams[Id]).Dirty)
                 {
                     SendLogExecution("Device Parameter " + DeviceParameterId + " was dirty. Original Value was returned.");
@@ -963,6 +968,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             string Id = DeviceControlId + "_" + DeviceParameterId;
             if (DeviceParams.ContainsKey(Id))
             {
+                IsDirty = DeviceParams[Id].Dirty;
                 if (((DeviceParam<int>)DeviceParams[Id]).Dirty)
                 {
                     SendLogExecution("Device Parameter " + DeviceParameterId + " was dirty. Original Value was returned.");
