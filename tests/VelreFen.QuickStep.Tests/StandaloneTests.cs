@@ -190,6 +190,8 @@ namespace VelreFen.QuickStep.Tests
                 Assert.Equal("42\n", reply);
                 // Without the termination character a read ends at the count.
                 block.VisaSetAttr(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN, 0);
+                block.VisaGetAttr(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR, ref attr);
+                Assert.Equal(10ul, attr);
                 block.VisaWrite(id, "*IDN?\n");
                 block.VisaRead(id, ref reply, 8);
                 Assert.Equal("VelreFen", reply);

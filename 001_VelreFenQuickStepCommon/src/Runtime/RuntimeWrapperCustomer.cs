@@ -515,8 +515,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override void VisaGetResource(int VisaConnId, ref string address)
         {
-            // Resource lookup, saved-error reads and attribute reads throw, even though the
-            // neighbouring VISA calls are forwarded to CustomerRT.
+            // Resource lookup and saved-error reads throw, even though the neighbouring VISA calls
+            // are forwarded to CustomerRT.
             throw new Exception(
                 "The executed method " + MethodBase.GetCurrentMethod().Name + " is currently not supported in DLL mode without QuickStep environment. Please do not use this function in DLL mode.");
         }
@@ -529,8 +529,7 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override int VisaConnGetAttr(int VisaConnId, uint attrName, ref ulong attrValue)
         {
-            throw new Exception(
-                "The executed method " + MethodBase.GetCurrentMethod().Name + " is currently not supported in DLL mode without QuickStep environment. Please do not use this function in DLL mode.");
+            return CustomerRT.VisaConnGetAttr(VisaConnId, attrName, ref attrValue);
         }
 
         public override int SnpCreateReader()
