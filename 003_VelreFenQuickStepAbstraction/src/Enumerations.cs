@@ -7,18 +7,20 @@ namespace VelreFen.QuickStep.Abstraction.Enumerations
 {
     /// <summary>
     /// Ordered from the most important to the most verbose, so a message passes a block's filter
-    /// when its level is not greater than the block's level. LOGALL and LOGERRORALL always pass.
+    /// when its level is not greater than the block's level. RESULT and TRACE come straight after
+    /// DISABLED, so they pass at every enabled block level; LOGALL and LOGERRORALL always pass the
+    /// plug-in runtime's filter, not the block's.
     /// </summary>
     public enum eLogLevel
     {
         DISABLED,
+        RESULT,
+        TRACE,
         LvlError,
         HIGH,
         LOG_LEVEL_INFO,
         Debug,
         Verbose,
-        RESULT,
-        TRACE,
         LOGALL,
         LOGERRORALL
     }

@@ -145,12 +145,14 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
         }
 
         /// <summary>
-        /// Sends a Catch query; the reply is a bare message header.
+        /// Sends a Catch query for the hosted block or the given block id; the reply is a bare
+        /// message header.
         /// </summary>
-        public void Catch()
+        public void Catch(string blockId = null)
         {
-            Print("Catch " + BlockId);
-            WriteBlockCall(new Packer().Int((int)BlockCallFunctionType.BlockQueryCatchError).String(BlockId).ToArray());
+            blockId = blockId ?? BlockId;
+            Print("Catch " + blockId);
+            WriteBlockCall(new Packer().Int((int)BlockCallFunctionType.BlockQueryCatchError).String(blockId).ToArray());
             byte[] reply = ReadBlockCall();
             Print("Catch answered with a " + reply.Length + " byte header");
         }

@@ -160,19 +160,20 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
         }
 
         /// <summary>
-        /// The comment lines, the header line, the unit line (each set line, else the columns'
-        /// headers and units), then one tab-separated row per value.
+        /// The unit line, the header line (each set line, else the columns' units and headers),
+        /// the comment lines, then one tab-separated row per value.
         /// </summary>
         private static IEnumerable<string> TraceLines(Trace trace)
         {
-            var lines = new List<string>(trace.Comments);
+            var lines = new List<string>();
             string headers = string.Join("\t", trace.Columns.Select(c => c.Header));
             string units = string.Join("\t", trace.Columns.Select(c => c.Unit));
-            lines.Add(trace.HeaderLine ?? headers);
             if (trace.UnitLine != null || units.Trim().Length > 0)
             {
                 lines.Add(trace.UnitLine ?? units);
             }
+            lines.Add(trace.HeaderLine ?? headers);
+            lines.AddRange(trace.Comments);
             int rows = trace.Columns.Count == 0 ? 0 : trace.Columns.Max(c => c.Values.Length);
             for (int row = 0; row < rows; row++)
             {

@@ -6,16 +6,19 @@
  * the user data and the zero byte that ends the StructSize span, plus one closing zero byte, so
  * the wrapper's copy of payload length - SizeOf(MsgDataBase) - 1 bytes from offset 25 is exactly
  * the user data. Text messages are answered with "Reply to <command> from <port>" and their data,
- * terminated; data messages with the user data they sent. Sequencer abort, remote copy and the
- * DUT folder name are printed and acknowledged.
+ * terminated; data messages with the user data they sent. Sequencer abort and the DUT folder
+ * name are printed and acknowledged; a remote copy is answered true when its command file exists
+ * here, and a user block creation is acknowledged when the block library holds the type's DLL.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using VelreFen.QuickStep.Abstraction.Enumerations;
 using VelreFen.QuickStep.Abstraction.Runtime;
+using VelreFen.QuickStep.Common;
 using VelreFen.QuickStep.Common.Runtime;
 
 namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
@@ -60,6 +63,8 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
             Handlers[RuntimeFunctionType.CallSequencerAbort] = SequencerAbort;
             Handlers[RuntimeFunctionType.RemoteCopy] = RemoteCopy;
             Handlers[RuntimeFunctionType.SCPISyncSetFolderName] = SetDutFolderName;
+            Handlers[RuntimeFunctionType.CreateUserBlockCs] = request => CreateUserBlock(request, "CreateUserBlockCs");
+            Handlers[RuntimeFunctionType.CreateUserBlockCsTest] = request => CreateUserBlock(request, "CreateUserBlockCsTest");
         }
 
         #region Messages to ports
@@ -218,8 +223,33 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
             string commandFile = request.String();
             string address = request.String();
             string target = request.String();
-            Print("RemoteCopy " + blockId + " " + commandFile + " to " + address + " " + target);
-            return new Packer().Bool(true).ToArray();
+            // No other machine is reached: the copy counts as done when the command file exists
+            // here.
+            bool copied = File.Exists(commandFile);
+            Print("RemoteCopy " + blockId + " " + commandFile + " to " + address + " " + target + " = " + copied);
+            return new Packer().Bool(copied).ToArray();
+        }
+
+        /// <summary>
+        /// A request to create a user block: acknowledged when the block library holds the type's
+        /// DLL, an error naming the type otherwise.
+        /// </summary>
+        private byte[] CreateUserBlock(Request request, string name)
+        {
+            string blockId = request.String();
+            string newBlockId = request.String();
+            string blockName = request.String();
+            string typeName = request.String();
+            var level = (eLogLevel)request.Int();
+            string bdf = request.String();
+            long callback = IntPtr.Size == 8 ? request.Long() : request.Int();
+            uint affinity = (uint)request.Int();
+            Print(name + " " + blockId + ": " + newBlockId + " '" + blockName + "' " + typeName + " " + level + " '" + bdf + "' callback 0x" + callback.ToString("X") + " affinity " + affinity);
+            if (!File.Exists(QSPath.GetUserBlockLibraryPath() + typeName + ".dll") && !File.Exists(QSPath.GetBlockLibraryPath() + typeName + ".dll"))
+            {
+                throw new Exception("Block type '" + typeName + "' is not in the block library");
+            }
+            return new byte[0];
         }
 
         private byte[] SetDutFolderName(Request request)

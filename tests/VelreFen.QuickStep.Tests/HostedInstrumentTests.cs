@@ -36,7 +36,7 @@ namespace VelreFen.QuickStep.Tests
                 Assert.Throws<Exception>(() => block.SendAsyncLogTrace(id));
 
                 string file = Path.Combine(folder, "run1", "Gain_Trc1_Trc1__0_0_0_0.trace");
-                Assert.Equal(new[] { "Sweep at 20 C", "Frequency\tGain", "Hz\tdB", "1000\t0.5", "2000\t1.3" }, File.ReadAllLines(file));
+                Assert.Equal(new[] { "Hz\tdB", "Frequency\tGain", "Sweep at 20 C", "1000\t0.5", "2000\t1.3" }, File.ReadAllLines(file));
                 Assert.Contains("SendAsyncLogTrace Gain -> " + file, runtime.Lines);
             }
             Directory.Delete(folder, true);

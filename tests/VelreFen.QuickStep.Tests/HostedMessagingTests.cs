@@ -58,6 +58,7 @@ namespace VelreFen.QuickStep.Tests
                 block.SendAsyncMsgString("P1", "Note", "hello");
                 Assert.Equal("Reply to Ask from P2", Text(block, block.SendSyncMsg("P2", "Ask")));
                 Assert.Equal("Reply to Ask from P2: abc", Text(block, block.SendSyncMsgString("P2", "Ask", "abc")));
+                Assert.Equal("Reply to Grüße from P4", Marshal.PtrToStringUTF8(block.SendSyncMsg("P4", "Grüße")));
 
                 IntPtr header = IntPtr.Zero;
                 int size = block.PrepareData(ref header, 4);
@@ -87,6 +88,9 @@ namespace VelreFen.QuickStep.Tests
                 block.SendReplyMsg(ref replier, "caller", "done");
                 block.SendReplyMsgString(ref replier, "caller", "text");
                 block.SendReplyMsgData(ref replier, "caller", new Sample(3, 0));
+                MsgDataBase reply = block.SetMsgDataBase("Msg1", 1);
+                reply.UserData = new[] { 'k' };
+                block.SendReply(ref replier, "caller", reply);
                 Marshal.FreeHGlobal(replier);
 
                 var lines = runtime.Lines;
@@ -98,6 +102,7 @@ namespace VelreFen.QuickStep.Tests
                 Assert.Contains("SendReplyMsg Msg1 replier 5 to caller: 'done'", lines);
                 Assert.Contains("SendReplyMsgString Msg1 replier 5 to caller: 'text'", lines);
                 Assert.Contains("SendReplyMsgData Msg1 replier 5 to caller: 12 bytes 03-00-00-00-00-00-00-00-00-00-00-00", lines);
+                Assert.Contains("SendReplyMsgData Msg1 replier 5 to caller: 1 bytes 6B", lines);
                 Assert.Throws<Exception>(() => block.WaitForAnyAsyncReply());
             }
         }
@@ -146,12 +151,14 @@ namespace VelreFen.QuickStep.Tests
                     block.SendAsyncReplyMsg("P1", "Later");
                     block.WaitAll();
                     Assert.Throws<Exception>(() => block.WaitForAnyAsyncReply());
-                    Assert.True(block.RemoteCopy("copy.cmd", "127.0.0.1", "/tmp/target"));
+                    string commandFile = Path.GetTempFileName();
+                    Assert.True(block.RemoteCopy(commandFile, "127.0.0.1", "/tmp/target"));
+                    File.Delete(commandFile);
+                    Assert.False(block.RemoteCopy(commandFile, "127.0.0.1", "/tmp/target"));
                     block.SendSyncSetDutFolderName("DUT_42");
-                    int before = runtime.Lines.Count;
-                    block.CreateUserBlockCs("Sub1", "Sub", "Demo", eLogLevel.Debug, "<bdf/>", IntPtr.Zero, 0);
-                    block.CreateUserBlockCsTest("Sub2", "Sub", "Demo", eLogLevel.Debug, "<bdf/>", IntPtr.Zero, 0);
-                    Assert.Equal(before, runtime.Lines.Count);
+                    block.CreateUserBlockCs("Sub1", "Sub", "Demo", eLogLevel.Debug, "<bdf/>", new IntPtr(0x1F), 2);
+                    var missing = Assert.Throws<Exception>(() => block.CreateUserBlockCsTest("Sub2", "Sub", "Nothing", eLogLevel.HIGH, "", IntPtr.Zero, 0));
+                    Assert.Equal("Block type 'Nothing' is not in the block library", missing.Message);
                     block.WaitDebug();
                     block.WaitDebugOnce();
                     block.WaitDebugOnce();
@@ -159,7 +166,10 @@ namespace VelreFen.QuickStep.Tests
                     var lines = runtime.Lines;
                     Assert.Contains("SequencerAbort Ctl1 phase RUN", lines);
                     Assert.Contains("WaitAll Ctl1: 1 pending replies collected", lines);
-                    Assert.Contains("RemoteCopy Ctl1 copy.cmd to 127.0.0.1 /tmp/target", lines);
+                    Assert.Contains("RemoteCopy Ctl1 " + commandFile + " to 127.0.0.1 /tmp/target = True", lines);
+                    Assert.Contains("RemoteCopy Ctl1 " + commandFile + " to 127.0.0.1 /tmp/target = False", lines);
+                    Assert.Contains("CreateUserBlockCs Ctl1: Sub1 'Sub' Demo Debug '<bdf/>' callback 0x1F affinity 2", lines);
+                    Assert.Contains("CreateUserBlockCsTest Ctl1: Sub2 'Sub' Nothing HIGH '' callback 0x0 affinity 0", lines);
                     Assert.Contains("SetDutFolderName Ctl1 'DUT_42'", lines);
                     string[] prompts = console.Text.Split('\n').Where(l => l.StartsWith("Breakpoint in Block Ctl1: ")).ToArray();
                     Assert.Equal(2, prompts.Length);

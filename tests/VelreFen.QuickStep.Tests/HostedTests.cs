@@ -31,6 +31,8 @@ namespace VelreFen.QuickStep.Tests
 
                 runtime.Catch();
                 Assert.Contains("LogConsole Demo11 LvlError: Catch", runtime.Lines);
+                runtime.Catch("Nobody");
+                Assert.Contains("LogConsole Demo11 LvlError: Exception in block 'Demo11' during Catch: No Demo block with id 'Nobody'", runtime.Lines);
             }
             Assert.Equal(new[] { "Stopped", "NoMessage answered with 2 bytes" }, runtime.Lines.GetRange(runtime.Lines.Count - 2, 2));
         }
@@ -56,6 +58,7 @@ namespace VelreFen.QuickStep.Tests
                 block.SendAsyncLogResultByte(eResultFileType.RESULT, "Bits", "", 3);
                 runtime.PathLosses["RF1"] = 1.75;
                 Assert.Equal(1.75, block.SendSyncGetPathLoss("RF1", 1e9, -10));
+                Assert.Equal("No path loss for path 'RF2'", Assert.Throws<Exception>(() => block.SendSyncGetPathLoss("RF2", 1e9, -10)).Message);
 
                 Assert.Equal(new[]
                 {

@@ -67,6 +67,10 @@ namespace VelreFen.QuickStep.Tests
                 block.SendLogExecution("execution shown");
                 block.SetBlockLogLevel(eLogLevel.LOG_LEVEL_INFO);
                 block.SendLogConsole(eLogLevel.LOG_LEVEL_INFO, "info shown");
+                block.SendLogConsole(eLogLevel.RESULT, "result shown");
+                block.SendLogConsole(eLogLevel.TRACE, "trace shown");
+                Assert.Contains("BlockID: Log1; result shown", console.Text);
+                Assert.Contains("BlockID: Log1; trace shown", console.Text);
                 Assert.Contains("BlockID: Log1; error shown", console.Text);
                 Assert.DoesNotContain("info hidden", console.Text);
                 Assert.Contains("BlockID: Log1; execution shown", console.Text);

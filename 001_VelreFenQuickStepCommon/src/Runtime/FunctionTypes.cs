@@ -116,7 +116,9 @@ namespace VelreFen.QuickStep.Common.Runtime
         SendSyncMsg,
         SendSyncMsgData,
         SendSyncMsgString,
-        SCPISyncSetFolderName
+        SCPISyncSetFolderName,
+        CreateUserBlockCs,
+        CreateUserBlockCsTest
     }
 
     public enum BlockCallFunctionType

@@ -386,7 +386,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                                 }
                                 catch (Exception Ex)
                                 {
-                                    string errMsg = "Exception in block '" + BlockName + "' during CheckBlock: " + (Ex.InnerException ?? Ex).Message;
+                                    string errMsg = "Exception in block '" + BlockName + "' during Catch: " + (Ex.InnerException ?? Ex).Message;
                                     // An exception from Catch is reported to the runtime console
                                     // at error level over RuntimeChannel instead of being
                                     // returned, so the reply below is sent in either case.
@@ -1037,6 +1037,8 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             IntPtr pReply = Marshal.AllocHGlobal(Marshal.SizeOf(Msg));
             Marshal.StructureToPtr(Msg, pReply, false); // convert data
+            // The message header comes first, the user data after it: sent as SendReplyMsgData.
+            SendReplyMsgData(ref Replier, Identity, pReply, IntPtr.Add(pReply, Marshal.SizeOf(typeof(MsgDataBase)) - 1), Marshal.SizeOf(Msg) + 1);
             Marshal.FreeHGlobal(pReply);
         }
 
@@ -3293,6 +3295,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override void CreateUserBlockCsTest(String BlockId, String BlockName, String TypeName, eLogLevel LogLvl, String XmlBdfString, IntPtr ReceiveCallback, uint CoreAffinity)
         {
+            CreateUserBlock(RuntimeFunctionType.CreateUserBlockCsTest, BlockId, BlockName, TypeName, LogLvl, XmlBdfString, ReceiveCallback, CoreAffinity);
         }
 
         //========================================================================================
@@ -3300,6 +3303,37 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override void CreateUserBlockCs(String BlockId, String BlockName, String TypeName, eLogLevel LogLvl, String XmlBdfString, IntPtr CallbackInterface, uint CoreAffinity)
         {
+            CreateUserBlock(RuntimeFunctionType.CreateUserBlockCs, BlockId, BlockName, TypeName, LogLvl, XmlBdfString, CallbackInterface, CoreAffinity);
+        }
+
+        //========================================================================================
+
+        /// <summary> Asks the runtime to create a user block; an error answer throws with the runtime's text </summary>
+        private void CreateUserBlock(RuntimeFunctionType func, String BlockId, String BlockName, String TypeName, eLogLevel LogLvl, String XmlBdfString, IntPtr Callback, uint CoreAffinity)
+        {
+            String OwnBlockId = GetBlockId();
+            // Layout: own block id, new block id, name and type name (terminated strings), the
+            // level as an int, the BDF string, the callback pointer in pointer-size bytes and the
+            // core affinity.
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(OwnBlockId) + 1 + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(BlockName) + 1 + Encoding.UTF8.GetByteCount(TypeName) + 1 + sizeof(eLogLevel) + Encoding.UTF8.GetByteCount(XmlBdfString) + 1 + IntPtr.Size + sizeof(uint)];
+            int bufferIndex = 0;
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
+            MessageMarshaler.Convert(data, ref bufferIndex, OwnBlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, BlockName);
+            MessageMarshaler.Convert(data, ref bufferIndex, TypeName);
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)LogLvl);
+            MessageMarshaler.Convert(data, ref bufferIndex, XmlBdfString);
+            byte[] pointer = IntPtr.Size == 8 ? BitConverter.GetBytes(Callback.ToInt64()) : BitConverter.GetBytes(Callback.ToInt32());
+            Buffer.BlockCopy(pointer, 0, data, bufferIndex, IntPtr.Size);
+            bufferIndex += IntPtr.Size;
+            MessageMarshaler.Convert(data, ref bufferIndex, CoreAffinity);
+            WriteRuntimeExecutionFunction(data);
+
+            IntPtr retval = IntPtr.Zero;
+            ReadRuntimeExecutionData(ref retval);
+
+            RuntimeChannel.FreeChannelMemory();
         }
 
         //========================================================================================
@@ -3536,7 +3570,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             String BlockId = GetBlockId();
             RuntimeFunctionType func = RuntimeFunctionType.SendAsyncReplyMsg;
-            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + (Command.Length) ];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
             MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
@@ -3636,7 +3670,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             String BlockId = GetBlockId();
             RuntimeFunctionType func = RuntimeFunctionType.SendSyncMsg;
-            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + (Command.Length)];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
             MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
