@@ -75,11 +75,7 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
         {
             BlockType = blockType;
             BlockId = blockId;
-            string fullPath = QSPath.GetUserBlockLibraryPath() + blockType + ".dll";
-            if (!File.Exists(fullPath))
-            {
-                fullPath = QSPath.GetBlockLibraryPath() + blockType + ".dll";
-            }
+            string fullPath = BlockDllPath(blockType);
             Type type = Assembly.LoadFile(fullPath).GetTypes().First(t => typeof(BlockDefinitionBase).IsAssignableFrom(t));
             var info = new BlockInstanceDllInfo
             {
@@ -95,6 +91,16 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
             Print("Host " + blockType + " block " + blockId + " from " + fullPath);
             Block = (BlockDefinitionBase)Activator.CreateInstance(type, info);
             return Block;
+        }
+
+        /// <summary>
+        /// Path of a block type's DLL: in the user block library when it is there, else in the
+        /// block library.
+        /// </summary>
+        private static string BlockDllPath(string blockType)
+        {
+            string fullPath = QSPath.GetUserBlockLibraryPath() + blockType + ".dll";
+            return File.Exists(fullPath) ? fullPath : QSPath.GetBlockLibraryPath() + blockType + ".dll";
         }
 
         #region Block calls

@@ -18,7 +18,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using VelreFen.QuickStep.Abstraction.Enumerations;
 using VelreFen.QuickStep.Abstraction.Runtime;
-using VelreFen.QuickStep.Common;
 using VelreFen.QuickStep.Common.Runtime;
 
 namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
@@ -245,7 +244,7 @@ namespace VelreFen.QuickStep.Stubs.QuickStepRuntime
             long callback = IntPtr.Size == 8 ? request.Long() : request.Int();
             uint affinity = (uint)request.Int();
             Print(name + " " + blockId + ": " + newBlockId + " '" + blockName + "' " + typeName + " " + level + " '" + bdf + "' callback 0x" + callback.ToString("X") + " affinity " + affinity);
-            if (!File.Exists(QSPath.GetUserBlockLibraryPath() + typeName + ".dll") && !File.Exists(QSPath.GetBlockLibraryPath() + typeName + ".dll"))
+            if (!File.Exists(BlockDllPath(typeName)))
             {
                 throw new Exception("Block type '" + typeName + "' is not in the block library");
             }
