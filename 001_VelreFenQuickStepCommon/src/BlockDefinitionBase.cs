@@ -118,9 +118,9 @@ namespace VelreFen.QuickStep.Common
         /// <param name="bInfo">Block instance information including the runtime access</param>
         public BlockDefinitionBase(BlockInstanceDllInfo bInfo)
         {
-            // Every constructed block subscribes Utility.LoadDependentAssembly to the process-wide
-            // AssemblyResolve event again. After three blocks exist, the handler is subscribed
-            // three times and runs that many times for each unresolved assembly.
+            // Utility.LoadDependentAssembly is subscribed to the process-wide AssemblyResolve
+            // event once: removing it first keeps a single subscription however many blocks exist.
+            AppDomain.CurrentDomain.AssemblyResolve -= Utility.LoadDependentAssembly;
             AppDomain.CurrentDomain.AssemblyResolve += Utility.LoadDependentAssembly;
             // All fields are assigned before any wrapper is built. The standalone and
             // communication-channel wrappers receive this instance while its constructor is still
@@ -1401,15 +1401,16 @@ namespace VelreFen.QuickStep.Common
         {
             // TimerId is static, so one counter is shared by every block in the process. Two
             // blocks creating one timer each in turn get 1 and 2, not 1 and 1. Each block's map
-            // still holds only its own stopwatches.
-            TimerId++;
+            // still holds only its own stopwatches. The increment is atomic and its result is
+            // kept, so blocks on other threads cannot change the id in between.
+            int Id = System.Threading.Interlocked.Increment(ref TimerId);
             // The stopwatch is created stopped, so the elapsed-time getters return 0 until
             // StartTimer runs.
             Stopwatch Timer = new Stopwatch();
             // Dictionary.Add throws ArgumentException if the key already exists in this block's
             // map.
-            TimersMap.Add(TimerId, Timer);
-            return TimerId;
+            TimersMap.Add(Id, Timer);
+            return Id;
         }
         /// <summary>
         /// Stop timer

@@ -6,6 +6,7 @@
  * SetAttribute, Write, Read and Query use that handle, and CloseConnection releases it. Each
  * native return code is OR-ed into the shared status field. Termination settings written through
  * SetAttribute are mirrored locally so that Write can append the termination character itself.
+ * CloseConnection releases the resource-manager session as well.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -33,6 +34,11 @@ namespace VelreFen.QuickStep.Visa
         /// successful close.
         /// </summary>
         private uint instrumentSession;
+        /// <summary>
+        /// Resource-manager session that OpenConnection opened instrumentSession from; it is closed
+        /// with the instrument session, or at once when the open fails.
+        /// </summary>
+        private uint resourceManagerSession;
         /// <summary>
         /// Local copies of the termination flag and character, updated only by this class's
         /// SetAttribute. Write reads them to decide whether to append the character, so termination
@@ -102,9 +108,11 @@ namespace VelreFen.QuickStep.Visa
             // assigned here, not OR-ed.
             status = VisaDevice.Open(session, resource, 0, timeout, ref instrumentSession);
             // Only a successful open configures the session; every failure in the else branch
-            // throws instead of returning.
-            if (status >= 0)
+            // throws instead of returning. VI_SUCCESS_DEV_NPRESENT is a success code for a device
+            // that is not present, so it is a failure here.
+            if (status >= 0 && status != VisaStatusConstants.VI_SUCCESS_DEV_NPRESENT)
             {
+                resourceManagerSession = session;
                 // The session handle is the connection id handed out.
                 id = (int)instrumentSession;
                 //Initially set a timeout
@@ -129,6 +137,7 @@ namespace VelreFen.QuickStep.Visa
             }
             else
             {
+                VisaDevice.Close(session);
                 if (status == 1073676413) // Device not present
                 {
                     throw new Exception($"Session opened successfully, but the device at the specified address {resource} is not responding.");
@@ -174,8 +183,10 @@ namespace VelreFen.QuickStep.Visa
                 if ((statusSession = VisaDevice.Close(instrumentSession)) >= 0)
                 {
                     // The handle is cleared only when viClose succeeds, so after a failed close,
-                    // Write and SetAttribute still see a session.
+                    // Write and SetAttribute still see a session. Its resource manager is closed
+                    // with it.
                     instrumentSession = 0;
+                    statusSession |= VisaDevice.Close(resourceManagerSession);
                 }
 
                 status |= statusSession;

@@ -1,6 +1,8 @@
 using System;
 using System.Text;
 using VelreFen.QuickStep.Abstraction.Enumerations;
+using VelreFen.QuickStep.Abstraction.Runtime;
+using VelreFen.QuickStep.Common;
 using VelreFen.QuickStep.Stubs.QuickStepRuntime;
 using Xunit;
 
@@ -35,6 +37,21 @@ namespace VelreFen.QuickStep.Tests
                 Assert.Contains("LogConsole Demo11 LvlError: Exception in block 'Demo11' during Catch: No Demo block with id 'Nobody'", runtime.Lines);
             }
             Assert.Equal(new[] { "Stopped", "NoMessage answered with 2 bytes" }, runtime.Lines.GetRange(runtime.Lines.Count - 2, 2));
+        }
+
+        [Fact]
+        public void MissingBlockTypeFailsTheConstructionAndItsFinalizerRunsQuietly()
+        {
+            var error = Assert.Throws<Exception>(() => new BlockDefinitionBase(new BlockInstanceDllInfo
+            {
+                BlockId = "Missing1",
+                BlockTypeName = "Missing",
+                BlockExecMode = BlockExecutionMode.CommunicationChannel
+            }));
+            Assert.Equal("Could not found block of type 'Missing' neither in user block library nor in block library", error.Message);
+            // The half-built wrapper is finalized; a throwing finalizer would end the test process.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         [Fact]

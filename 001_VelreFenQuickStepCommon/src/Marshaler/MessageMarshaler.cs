@@ -149,7 +149,8 @@ namespace VelreFen.QuickStep.Common.Marshaler
 
 		public static void Convert(byte[] stringInBytes, ref int byteIndex, char data)
 		{
-			var dataBytes = BitConverter.GetBytes((short)(byte)data);
+			// A char takes one byte, its low byte; only that byte is written.
+			var dataBytes = new byte[] { (byte)data };
 			dataBytes.CopyTo(stringInBytes, byteIndex);
 			byteIndex += 1;
 		}

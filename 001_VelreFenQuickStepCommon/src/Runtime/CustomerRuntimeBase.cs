@@ -97,16 +97,17 @@ namespace VelreFen.QuickStep.Common.Runtime
         public virtual int CreateTimer()
         {
             // The counter is incremented before use, so IDs start at 1 and zero never names a
-            // timer.
-            TimerId++;
+            // timer. The increment is atomic and its result is kept, so runtimes on other threads
+            // cannot change the id in between.
+            int Id = System.Threading.Interlocked.Increment(ref TimerId);
             // The stopwatch is created stopped, so its elapsed time stays zero until StartTimer is
             // called with the returned ID.
             Timer = new Stopwatch();
 
             // Dictionary.Add throws ArgumentException for a key already present; the ever-growing
             // counter keeps keys distinct.
-            TimerName.Add(TimerId, Timer);
-            return TimerId;
+            TimerName.Add(Id, Timer);
+            return Id;
         }
 
         /// <summary>

@@ -135,8 +135,9 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         ~RuntimeWrapperComChannel()
         {
-            // Blocks finalization until the worker thread has returned from ExecuteBlockFunction.
-            RuntimeThread.Join();
+            // Blocks finalization until the worker thread has returned from ExecuteBlockFunction;
+            // a constructor that failed before starting the worker left no thread to wait for.
+            RuntimeThread?.Join();
         }
 
         //========================================================================================
@@ -554,9 +555,12 @@ namespace VelreFen.QuickStep.Common.Runtime
             {
                 throw new Exception("Received message contains an unterminated string");
             }
-            // Exactly length bytes are decoded with the system ANSI code page; the terminator is
-            // not part of the result.
-            return Marshal.PtrToStringAnsi(position, length);
+            // Exactly length bytes are decoded as UTF-8, the encoding the strings are sent in, so
+            // the callers' UTF-8 byte count of the result steps over the same bytes; the
+            // terminator is not part of the result.
+            byte[] bytes = new byte[length];
+            Marshal.Copy(position, bytes, 0, length);
+            return Encoding.UTF8.GetString(bytes);
         }
 
         //========================================================================================

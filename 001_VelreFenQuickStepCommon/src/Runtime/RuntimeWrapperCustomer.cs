@@ -1113,6 +1113,9 @@ namespace VelreFen.QuickStep.Common.Runtime
             }
             catch (Exception e)
             {
+                // The cause is logged before the fallback below, the plug-in's own exception
+                // rather than the reflection wrapper around it.
+                SendLogExecution("Loading client´s Runtime '" + CustomerRuntimeFullPath + "' failed: " + (e.InnerException ?? e).Message);
             }
             // Reached when the file held no usable type or loading threw. The message is logged
             // while CustomerRT is still null, so it goes to the console; only after that is
