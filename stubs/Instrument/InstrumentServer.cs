@@ -54,7 +54,7 @@ namespace VelreFen.QuickStep.Stubs.Instrument
                     new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (Exception ex) when (ex is SocketException || ex is ObjectDisposedException)
+            catch (Exception ex) when (ex is SocketException || ex is ObjectDisposedException || ex is InvalidOperationException)
             {
                 // The listener was stopped by Dispose, during or before an accept.
             }
