@@ -116,7 +116,7 @@ namespace VelreFen.QuickStep.Visa
                 // The session handle is the connection id handed out.
                 id = (int)instrumentSession;
                 //Initially set a timeout
-                status |= VisaDevice.SetAttribute(instrumentSession, (uint)VisaStatusConstants.VI_ATTR_TMO_VALUE, timeout);
+                status |= VisaDevice.SetAttribute(instrumentSession, VisaStatusConstants.VI_ATTR_TMO_VALUE, timeout);
 
                 // The link type is chosen by substring: "SOCKET" must be upper case, while HiSLIP
                 // matches all upper or all lower case. These calls go through this class's
@@ -124,25 +124,25 @@ namespace VelreFen.QuickStep.Visa
                 // and disabled for HiSLIP, which decides whether Write appends LF.
                 if (resource.Contains("SOCKET"))
                 {
-                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TCPIP_NODELAY, (ulong)VisaStatusConstants.VI_TRUE);
-                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN, (ulong)VisaStatusConstants.VI_TRUE);
-                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR, 10); // 10 = LF
+                    status |= SetAttribute(id, VisaStatusConstants.VI_ATTR_TCPIP_NODELAY, VisaStatusConstants.VI_TRUE);
+                    status |= SetAttribute(id, VisaStatusConstants.VI_ATTR_TERMCHAR_EN, VisaStatusConstants.VI_TRUE);
+                    status |= SetAttribute(id, VisaStatusConstants.VI_ATTR_TERMCHAR, 10); // 10 = LF
                 }
                 else if (resource.Contains("HISLIP") || resource.Contains("hislip"))
                 {
                     // This section is to be executed for hislip only but no other kinds of interface
-                    status |= SetAttribute(id, 1073677056u, (ulong)VisaStatusConstants.VI_TRUE); // VI_ATTR_TCPIP_HISLIP_OVERLAP_EN
-                    status |= SetAttribute(id, (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN, (ulong)VisaStatusConstants.VI_FALSE);
+                    status |= SetAttribute(id, VisaStatusConstants.VI_ATTR_TCPIP_HISLIP_OVERLAP_EN, VisaStatusConstants.VI_TRUE);
+                    status |= SetAttribute(id, VisaStatusConstants.VI_ATTR_TERMCHAR_EN, VisaStatusConstants.VI_FALSE);
                 }
             }
             else
             {
                 VisaDevice.Close(session);
-                if (status == 1073676413) // Device not present
+                if (status == VisaStatusConstants.VI_SUCCESS_DEV_NPRESENT)
                 {
                     throw new Exception($"Session opened successfully, but the device at the specified address {resource} is not responding.");
                 }
-                else if (status == -1073807343) // Resource not exist
+                else if (status == VisaStatusConstants.VI_ERROR_RSRC_NFOUND)
                 {
                     throw new Exception($"The Given Session or Object Reference is invalid. Make sure that the VISA address is correct and that the connection is set properly.");
                 }
@@ -219,9 +219,9 @@ namespace VelreFen.QuickStep.Visa
             if (instrumentSession != 0)
             {
                 // Update local variables according to changes for aliases
-                if (name == (uint)VisaStatusConstants.VI_ATTR_TERMCHAR_EN)
-                    terminationCharEnabled = value == 0 ? false : true;
-                else if (name == (uint)VisaStatusConstants.VI_ATTR_TERMCHAR)
+                if (name == VisaStatusConstants.VI_ATTR_TERMCHAR_EN)
+                    terminationCharEnabled = value != 0;
+                else if (name == VisaStatusConstants.VI_ATTR_TERMCHAR)
                     terminationChar = value;
 
                 // The value is narrowed to uint for the native call, so only its low 32 bits reach
@@ -285,7 +285,7 @@ namespace VelreFen.QuickStep.Visa
                 int bytesCount = value.Length;
 
                 // If the termination character was enabled, it sends the termination character ASCII to the spectrum analyzer.
-                if (terminationCharEnabled == true)
+                if (terminationCharEnabled)
                 {
                     value = value + (char)terminationChar;
                     bytesCount += 1; // for termination character
@@ -424,7 +424,7 @@ namespace VelreFen.QuickStep.Visa
             Console.Out.WriteLine("Timestamp: " + DateTime.Now + " ; BlockID: " + BlockDefinitionBase.GetBlockId() + "; " + temp);
             // Placeholder returning a null pointer; sizeData and the status parameter, which hides
             // the field of the same name, are left unchanged.
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
         #region ExtendedFunctions
 

@@ -31,13 +31,13 @@ namespace VelreFen.QuickStep.Visa
         /// For internal use. <seealso cref="VISA.viOpen">Visa.viOpen</seealso>
         /// </summary>
         /// <param name="session"></param>
-        /// <param name="ressourceName"></param>
-        /// <param name="accesMode"></param>
+        /// <param name="resourceName"></param>
+        /// <param name="accessMode"></param>
         /// <param name="timeout"></param>
         /// <param name="instrumentSession"></param>
         /// <returns></returns>
         [DllImport("visa64.dll", EntryPoint = "viOpen")]
-        public static extern int Open(uint session, string ressourceName, int accesMode, uint timeout,
+        public static extern int Open(uint session, string resourceName, int accessMode, uint timeout,
             ref uint instrumentSession);
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace VelreFen.QuickStep.Visa
         public static extern int GetAttribute(uint instrumentSession, uint attribute, ref uint value);
 
         /// <summary>
-        /// Fo internal use. <seealso cref="VISA.viSetAttribute">Visa.viSetAttribute</seealso>
+        /// For internal use. <seealso cref="VISA.viSetAttribute">Visa.viSetAttribute</seealso>
         /// </summary>
         /// <param name="instrumentSession"></param>
         /// <param name="attribute"></param>
