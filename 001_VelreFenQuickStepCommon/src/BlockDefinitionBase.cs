@@ -1027,10 +1027,10 @@ namespace VelreFen.QuickStep.Common
             if (Resource.Contains("/"))
             {
 
-                var resourceString = Resource.Split('/');
+                var resourceParts = Resource.Split('/');
                 // Only the first two split parts are used. For "DEV/500/X" this opens "DEV" with
                 // 500 and ignores "X".
-                return RuntimeWrapper.VisaOpenConn(resourceString[0], ref Id, Convert.ToUInt32(resourceString[1]));
+                return RuntimeWrapper.VisaOpenConn(resourceParts[0], ref Id, Convert.ToUInt32(resourceParts[1]));
             }
 
             return RuntimeWrapper.VisaOpenConn(Resource, ref Id, 2000u);
@@ -1060,7 +1060,7 @@ namespace VelreFen.QuickStep.Common
                     SendLogExecution("Emulation mode write: " + writeStr);
                     SendLogExecution("Emulation mode read: " + emulationModeReadStr);
                 }
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1081,7 +1081,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode read: " + emulationModeReadStr);
                 }
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1101,7 +1101,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode write: " + writeStr);
                 }
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1123,7 +1123,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode write some binary data with the length " + writeLength);
                 }
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1142,7 +1142,7 @@ namespace VelreFen.QuickStep.Common
                 {
                     SendLogExecution("Emulation mode write: " + writeStr);
                 }
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1215,7 +1215,7 @@ namespace VelreFen.QuickStep.Common
             // Emulation reports success without any error queue being saved.
             if (GetEmulationMode())
             {
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1241,7 +1241,7 @@ namespace VelreFen.QuickStep.Common
             // and attrValue.
             if (GetEmulationMode())
             {
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1255,7 +1255,7 @@ namespace VelreFen.QuickStep.Common
             if (GetEmulationMode())
             {
                 attrValue = emulationModeAttrValue;
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
@@ -1282,7 +1282,7 @@ namespace VelreFen.QuickStep.Common
                 // size 0 and a zero pointer, which a caller must not read from.
                 sizeData = emulationModeSizeData;
                 readData = emulationModeReadPtr;
-                return (int)VisaStatusConstants.VI_SUCCESS;
+                return VisaStatusConstants.VI_SUCCESS;
             }
             else
             {
