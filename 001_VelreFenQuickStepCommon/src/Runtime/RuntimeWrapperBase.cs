@@ -419,14 +419,14 @@ namespace VelreFen.QuickStep.Common.Runtime
             BlockDefBase.SetRepetitionNumber(repNumber);
         }
 
-        public void SetTestStepId(int teststepId)
+        public void SetTestStepId(int testStepId)
         {
-            BlockDefBase.SetTestStepId(teststepId);
+            BlockDefBase.SetTestStepId(testStepId);
         }
 
-        public void SetTestStepNumber(int teststepNumer)
+        public void SetTestStepNumber(int testStepNumber)
         {
-            BlockDefBase.SetTestStepNumber(teststepNumer);
+            BlockDefBase.SetTestStepNumber(testStepNumber);
         }
 
         public void SetLayerLevel(int layerLevel)
