@@ -74,14 +74,14 @@ namespace VelreFen.QuickStep.Common.Runtime
         private static int TimerId = 0;
         /// <summary>
         /// Holds only the stopwatch made by the most recent CreateTimer call. Every other timer
-        /// call looks its stopwatch up in TimerName instead.
+        /// call looks its stopwatch up in TimersMap instead.
         /// </summary>
         private Stopwatch Timer;
         /// <summary>
         /// Maps each timer ID to its stopwatch, one map per instance. An ID created by one runtime
         /// is unknown to another, and indexing it there throws KeyNotFoundException.
         /// </summary>
-        private Dictionary<int, Stopwatch> TimerName = new Dictionary<int, Stopwatch>();
+        private Dictionary<int, Stopwatch> TimersMap = new Dictionary<int, Stopwatch>();
         public CustomerRuntimeBase(IBlockDefinitionBase blockDefBase)
         {
             // blockDefBase must not be null, because the handler is built from it and every
@@ -106,7 +106,7 @@ namespace VelreFen.QuickStep.Common.Runtime
 
             // Dictionary.Add throws ArgumentException for a key already present; the ever-growing
             // counter keeps keys distinct.
-            TimerName.Add(Id, Timer);
+            TimersMap.Add(Id, Timer);
             return Id;
         }
 
@@ -120,7 +120,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // Stopping a stopwatch that is already stopped does nothing. The elapsed time is kept,
             // so a later StartTimer resumes counting rather than restarting from zero. An ID that
             // was never created, or was already deleted, throws KeyNotFoundException.
-            TimerName[Id].Stop();
+            TimersMap[Id].Stop();
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             // Starting a running stopwatch does nothing, and separate runs add up: running 2 s,
             // stopping, then running 3 s more reads as 5 s.
-            TimerName[Id].Start();
+            TimersMap[Id].Start();
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             // Works whether the stopwatch is running or stopped, because Elapsed includes the
             // interval still running. For example, 1.5 s after the start it returns 1.5.
-            return TimerName[Id].Elapsed.TotalSeconds;
+            return TimersMap[Id].Elapsed.TotalSeconds;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             // Reads the same stopwatch as GetElapsedTime, scaled to milliseconds with fractions
             // kept, so 1.5 s gives 1500.
-            return TimerName[Id].Elapsed.TotalMilliseconds;
+            return TimersMap[Id].Elapsed.TotalMilliseconds;
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             // Remove returns false instead of throwing for an unknown or already deleted ID, so
             // deleting twice has no effect, and the ID is never handed out again.
-            TimerName.Remove(Id);
+            TimersMap.Remove(Id);
         }
 
         /// <summary>
