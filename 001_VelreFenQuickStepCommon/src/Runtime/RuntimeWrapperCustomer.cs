@@ -812,11 +812,11 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override bool GetDeviceParamBool(int DeviceControlId, string DeviceParameterId)
         {
-            bool i = false;
+            bool isDirty = false;
             // Passes a throwaway local for IsDirty, so it returns the same value and writes the
             // same log lines as the three-argument form. Each typed getter below has the same pair
             // of overloads.
-            return GetDeviceParamBool(DeviceControlId, DeviceParameterId, ref i);
+            return GetDeviceParamBool(DeviceControlId, DeviceParameterId, ref isDirty);
         }
 
         public override bool GetDeviceParamBool(int DeviceControlId, string DeviceParameterId, ref bool IsDirty)
@@ -847,8 +847,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override byte GetDeviceParamByte(int DeviceControlId, string DeviceParameterId)
         {
-            bool i = false;
-            return GetDeviceParamByte(DeviceControlId, DeviceParameterId, ref i);
+            bool isDirty = false;
+            return GetDeviceParamByte(DeviceControlId, DeviceParameterId, ref isDirty);
         }
 
         public override byte GetDeviceParamByte(int DeviceControlId, string DeviceParameterId, ref bool IsDirty)
@@ -873,8 +873,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override sbyte GetDeviceParamChar(int DeviceControlId, string DeviceParameterId)
         {
-            bool i = false;
-            return GetDeviceParamChar(DeviceControlId, DeviceParameterId, ref i);
+            bool isDirty = false;
+            return GetDeviceParamChar(DeviceControlId, DeviceParameterId, ref isDirty);
         }
 
         public override sbyte GetDeviceParamChar(int DeviceControlId, string DeviceParameterId, ref bool IsDirty)
@@ -899,8 +899,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override void GetDeviceParamCharPtr(int DeviceControlId, string DeviceParameterId, ref string Value)
         {
-            bool i = false;
-            GetDeviceParamCharPtr(DeviceControlId, DeviceParameterId, ref i, ref Value);
+            bool isDirty = false;
+            GetDeviceParamCharPtr(DeviceControlId, DeviceParameterId, ref isDirty, ref Value);
         }
 
         /// <summary>
@@ -930,8 +930,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override double GetDeviceParamDouble(int DeviceControlId, string DeviceParameterId)
         {
-            bool i = false;
-            return GetDeviceParamDouble(DeviceControlId, DeviceParameterId, ref i);
+            bool isDirty = false;
+            return GetDeviceParamDouble(DeviceControlId, DeviceParameterId, ref isDirty);
         }
 
         public override double GetDeviceParamDouble(int DeviceControlId, string DeviceParameterId, ref bool IsDirty)
@@ -958,8 +958,8 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         public override int GetDeviceParamInt(int DeviceControlId, string DeviceParameterId)
         {
-            bool i = false;
-            return GetDeviceParamInt(DeviceControlId, DeviceParameterId, ref i);
+            bool isDirty = false;
+            return GetDeviceParamInt(DeviceControlId, DeviceParameterId, ref isDirty);
         }
 
         public override int GetDeviceParamInt(int DeviceControlId, string DeviceParameterId, ref bool IsDirty)
@@ -1123,7 +1123,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             if (CustomerRT == null)
             {
                 SendLogExecution("No client´s implemented Runtime '" + CustomerRuntimeFullPath + "' found. Using preexisting functions only.");
-                CustomerRT = (ICustomerRuntime)new CustomerRuntimeBase(BlockDefBase);
+                CustomerRT = new CustomerRuntimeBase(BlockDefBase);
             }
             return CustomerRT;
         }
