@@ -177,23 +177,23 @@ namespace VelreFen.QuickStep.Common.Runtime
 
             // The loop keeps running while this flag is false; only the NoMessage case sets it to
             // true.
-            Boolean ContinueThread = false;
+            Boolean StopThread = false;
 
             // Each pass serves one request: read, dispatch on the function type, build a reply,
             // write it, release the incoming channel memory and free the reply buffer. Exceptions
             // raised inside the pass become error replies, so one malformed request does not end
             // the loop.
-            while (ContinueThread == false)
+            while (StopThread == false)
             {
                 try
                 {
                     // block and wait blocking message
-                    int kind = ReadBlockFunctionData(ref functionData);
-                    // kind holds the byte count returned by ReadData and bounds every later read
+                    int messageSize = ReadBlockFunctionData(ref functionData);
+                    // messageSize holds the byte count returned by ReadData and bounds every later read
                     // of this message. A message too short for the two-byte function type, for
                     // example a single byte, throws here and is answered with the generic error
                     // text.
-                    CheckMessageBounds(functionData, sizeof(short), functionData, kind);
+                    CheckMessageBounds(functionData, sizeof(short), functionData, messageSize);
 
                     // get type of message sent by portmanager
                     BlockCallFunctionType functionType = (BlockCallFunctionType)Marshal.ReadInt16(functionData);
@@ -210,17 +210,17 @@ namespace VelreFen.QuickStep.Common.Runtime
                                 // sender block id and sender block type. After each read the
                                 // cursor moves by the string's byte length plus the terminator; a
                                 // port id P1 advances it by 3.
-                                String PortId = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String PortId = ReadTerminatedString(dataSendFunction, functionData, messageSize);
                                 dataSendFunction = IntPtr.Add(dataSendFunction, Encoding.UTF8.GetByteCount(PortId) + 1);
-                                String RcvCommand = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String RcvCommand = ReadTerminatedString(dataSendFunction, functionData, messageSize);
                                 dataSendFunction = IntPtr.Add(dataSendFunction, Encoding.UTF8.GetByteCount(RcvCommand) + 1);
-                                String TempBlockId = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String TempBlockId = ReadTerminatedString(dataSendFunction, functionData, messageSize);
                                 dataSendFunction = IntPtr.Add(dataSendFunction, Encoding.UTF8.GetByteCount(TempBlockId) + 1);
-                                String TempBlockType = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String TempBlockType = ReadTerminatedString(dataSendFunction, functionData, messageSize);
                                 dataSendFunction = IntPtr.Add(dataSendFunction, Encoding.UTF8.GetByteCount(TempBlockType) + 1);
                                 // The whole fixed MsgDataBase layout must lie inside the received
                                 // bytes before it is marshaled into a managed struct.
-                                CheckMessageBounds(dataSendFunction, Marshal.SizeOf(typeof(MsgDataBase)), functionData, kind);
+                                CheckMessageBounds(dataSendFunction, Marshal.SizeOf(typeof(MsgDataBase)), functionData, messageSize);
                                 MsgDataBase data = (MsgDataBase)Marshal.PtrToStructure(dataSendFunction, typeof(MsgDataBase));
                                 // The header's repetition, step id, step number, layer and sweep
                                 // are copied into the block definition, so anything the callback
@@ -231,33 +231,33 @@ namespace VelreFen.QuickStep.Common.Runtime
                                 BlockDefBase.SetTestStepNumber(data.SeqNumber);
                                 BlockDefBase.SetLayerLevel(data.Layer);
                                 BlockDefBase.SetSweepId(data.SweepId);
-                                // dataSendFunction2 points one byte before the end of the fixed
+                                // userData points one byte before the end of the fixed
                                 // MsgDataBase layout and is handed to the callback as its fifth
                                 // argument.
-                                IntPtr dataSendFunction2 = dataSendFunction + Marshal.SizeOf(data) - 1;
+                                IntPtr userData = dataSendFunction + Marshal.SizeOf(data) - 1;
                                 // StructSize from the header gives the length of the header span;
                                 // the whole span is bounds-checked and then skipped. A StructSize
                                 // that reaches past the received byte count makes the request fail
                                 // with the generic error reply.
-                                CheckMessageBounds(dataSendFunction, data.StructSize, functionData, kind);
+                                CheckMessageBounds(dataSendFunction, data.StructSize, functionData, messageSize);
                                 dataSendFunction = IntPtr.Add(dataSendFunction, data.StructSize);
-                                // dataFunction marks the slot right after the header span and is
+                                // replier marks the slot right after the header span and is
                                 // passed to the callback as its sixth argument; the cursor then
                                 // skips one pointer width, 4 bytes in a 32-bit process and 8 in a
                                 // 64-bit one.
-                                IntPtr dataFunction = dataSendFunction;
-                                CheckMessageBounds(dataSendFunction, Marshal.SizeOf(dataFunction), functionData, kind);
-                                dataSendFunction = IntPtr.Add(dataSendFunction, Marshal.SizeOf(dataFunction));
+                                IntPtr replier = dataSendFunction;
+                                CheckMessageBounds(dataSendFunction, Marshal.SizeOf(replier), functionData, messageSize);
+                                dataSendFunction = IntPtr.Add(dataSendFunction, Marshal.SizeOf(replier));
                                 // The identity string is the last field; it gets the same bounds
                                 // and terminator checks as the leading strings.
-                                String Identity = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String Identity = ReadTerminatedString(dataSendFunction, functionData, messageSize);
                                 // ReplyIdentity starts at zero; reflection writes the callback's
                                 // out value into the argument array, from which it is read back
                                 // before the second reply byte is built.
                                 IntPtr ReplyIdentity = IntPtr.Zero;
 
                                 // callback from interface
-                                Object[] callBackArgs = new Object[] { PortId, RcvCommand, TempBlockId, TempBlockType, dataSendFunction2, dataFunction, Identity, ReplyIdentity };
+                                Object[] callBackArgs = new Object[] { PortId, RcvCommand, TempBlockId, TempBlockType, userData, replier, Identity, ReplyIdentity };
                                 callBackMethod.Invoke(null, callBackArgs);
                                 ReplyIdentity = (IntPtr)callBackArgs[7];
 
@@ -282,7 +282,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                             {
                                 // A check query carries only the target block id as a
                                 // zero-terminated string right after the 4-byte header.
-                                String RcvBlockId = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String RcvBlockId = ReadTerminatedString(dataSendFunction, functionData, messageSize);
 
                                 try
                                 {
@@ -375,7 +375,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                         case BlockCallFunctionType.BlockQueryCatchError:
                             {
                                 // A catch query likewise carries only the block id string.
-                                String RcvBlockId = ReadAnsiString(dataSendFunction, functionData, kind);
+                                String RcvBlockId = ReadTerminatedString(dataSendFunction, functionData, messageSize);
 
                                 try
                                 {
@@ -419,7 +419,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                             replyData = Marshal.AllocHGlobal(replyDataSize);
                             // Setting the flag ends the loop only after the reply below has been
                             // written and the memory released.
-                            ContinueThread = true;
+                            StopThread = true;
                             break;
 
                         default:
@@ -531,7 +531,7 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         //========================================================================================
         /// <summary> Reads a zero terminated string that lies within the received message </summary>
-        private static String ReadAnsiString(IntPtr position, IntPtr messageStart, int messageSize)
+        private static String ReadTerminatedString(IntPtr position, IntPtr messageStart, int messageSize)
         {
             // The string must start inside the message; an offset equal to messageSize already
             // fails, because not even a terminator could follow.
@@ -569,10 +569,10 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             // Blocks until the runtime sends the next block call; the byte count is checked and
             // then returned unchanged as the size of the message.
-            int kind = BlockFuncChannel.ReadData(ref functionData);
-            CheckCommunicationChannelFunctionErrors(BlockFuncChannel, kind);
+            int messageSize = BlockFuncChannel.ReadData(ref functionData);
+            CheckCommunicationChannelFunctionErrors(BlockFuncChannel, messageSize);
 
-            return kind;
+            return messageSize;
         }
 
         //========================================================================================
@@ -596,12 +596,12 @@ namespace VelreFen.QuickStep.Common.Runtime
                 // The error text is fetched into a 255-byte unmanaged buffer, with len passed by
                 // reference as its capacity.
                 UInt64 len = 255;
-                IntPtr errmsg_length = Marshal.AllocHGlobal((int)len);
-                int tempretlen = channel.GetChannelOption(CommunicationChannel.CommunicationChannel.Options.Error, errmsg_length, ref len);
+                IntPtr errmsgBuffer = Marshal.AllocHGlobal((int)len);
+                int tempretlen = channel.GetChannelOption(CommunicationChannel.CommunicationChannel.Options.Error, errmsgBuffer, ref len);
                 // The buffer is decoded as an ANSI string up to its first zero byte and released
                 // before the exception is thrown.
-                string errmsg = Marshal.PtrToStringAnsi(errmsg_length);
-                Marshal.FreeHGlobal(errmsg_length);
+                string errmsg = Marshal.PtrToStringAnsi(errmsgBuffer);
+                Marshal.FreeHGlobal(errmsgBuffer);
                 // A negative result from the option query replaces whatever was decoded with a
                 // fixed message.
                 if (tempretlen < 0)
@@ -621,13 +621,13 @@ namespace VelreFen.QuickStep.Common.Runtime
         private void StopThreadRunner()
         {
             // set runtime callback method in ENDING MODE
-            RuntimeFunctionType callBackMethod = RuntimeFunctionType.Stopped;
+            RuntimeFunctionType func = RuntimeFunctionType.Stopped;
 
             // The stop request holds only the Stopped function id, converted as an int, with no
             // block id.
             byte[] dataStopRcv = new byte[sizeof(RuntimeFunctionType)];
             int bufferIndex = 0;
-            MessageMarshaler.Convert(dataStopRcv, ref bufferIndex, (int)callBackMethod);
+            MessageMarshaler.Convert(dataStopRcv, ref bufferIndex, (int)func);
 
             // remove blocking read in QS
             WriteRuntimeExecutionFunction(dataStopRcv);
@@ -1717,14 +1717,14 @@ namespace VelreFen.QuickStep.Common.Runtime
             RuntimeFunctionType func = RuntimeFunctionType.AddTraceColumnFromStringWithUnitDigits;
             // The UTF-8 byte count of the input, without terminator, is sent as an int ahead of
             // the input itself; for 1;2;3 that count is 5.
-            int inputStringLenght = Encoding.UTF8.GetByteCount(InputString);
+            int inputStringLength = Encoding.UTF8.GetByteCount(InputString);
             // Buffer: function id, trace id, input length, input with terminator, one separator
             // byte, header and unit each with terminator, and the digit count as an int.
             byte[] data = new byte[sizeof(RuntimeFunctionType) + sizeof(int) + sizeof(int) + Encoding.UTF8.GetByteCount(InputString) + 1 + 1 + Encoding.UTF8.GetByteCount(Header) + 1 + Encoding.UTF8.GetByteCount(Unit) + 1 + sizeof(int)];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
             MessageMarshaler.Convert(data, ref bufferIndex, Id);
-            MessageMarshaler.Convert(data, ref bufferIndex, inputStringLenght);
+            MessageMarshaler.Convert(data, ref bufferIndex, inputStringLength);
             MessageMarshaler.Convert(data, ref bufferIndex, InputString);
             MessageMarshaler.Convert(data, ref bufferIndex, Separator);
             MessageMarshaler.Convert(data, ref bufferIndex, Header);
@@ -1846,11 +1846,11 @@ namespace VelreFen.QuickStep.Common.Runtime
             MessageMarshaler.Convert(data, ref bufferIndex, visaConnId);
             WriteRuntimeExecutionFunction(data);
 
-            IntPtr retval = IntPtr.Zero;
-            ReadRuntimeExecutionData(ref retval);
+            IntPtr valueFromRuntime = IntPtr.Zero;
+            ReadRuntimeExecutionData(ref valueFromRuntime);
 
             // The status code is the first int of the reply.
-            int retVal = Marshal.ReadInt32(retval);
+            int retVal = Marshal.ReadInt32(valueFromRuntime);
             RuntimeChannel.FreeChannelMemory();
             return retVal;
         }
@@ -1872,12 +1872,12 @@ namespace VelreFen.QuickStep.Common.Runtime
             MessageMarshaler.Convert(data, ref bufferIndex, WriteStr);
             WriteRuntimeExecutionFunction(data);
 
-            IntPtr retval = IntPtr.Zero;
-            ReadRuntimeExecutionData(ref retval);
+            IntPtr valueFromRuntime = IntPtr.Zero;
+            ReadRuntimeExecutionData(ref valueFromRuntime);
 
             // The write status is the first int of the reply.
-            int retVal = Marshal.ReadInt32(retval);
-            retval = IntPtr.Add(retval, 4);
+            int retVal = Marshal.ReadInt32(valueFromRuntime);
+            valueFromRuntime = IntPtr.Add(valueFromRuntime, 4);
 
             RuntimeChannel.FreeChannelMemory();
             return retVal;
@@ -1898,12 +1898,12 @@ namespace VelreFen.QuickStep.Common.Runtime
             MessageMarshaler.Convert(data, ref bufferIndex, WriteStr, WriteLength);
             WriteRuntimeExecutionFunction(data);
 
-            IntPtr retval = IntPtr.Zero;
-            ReadRuntimeExecutionData(ref retval);
+            IntPtr valueFromRuntime = IntPtr.Zero;
+            ReadRuntimeExecutionData(ref valueFromRuntime);
 
             // As in the text write, the status is the first int of the reply.
-            int retVal = Marshal.ReadInt32(retval);
-            retval = IntPtr.Add(retval, 4);
+            int retVal = Marshal.ReadInt32(valueFromRuntime);
+            valueFromRuntime = IntPtr.Add(valueFromRuntime, 4);
 
             RuntimeChannel.FreeChannelMemory();
             return retVal;
@@ -2000,12 +2000,12 @@ namespace VelreFen.QuickStep.Common.Runtime
             }
             // The buffer is two bytes larger than the reported size; it is returned to the caller,
             // who releases it with FreeHGlobal.
-            IntPtr writeString = Marshal.AllocHGlobal(sizeData + 2);
+            IntPtr readBuffer = Marshal.AllocHGlobal(sizeData + 2);
 
             // status receives the first int of the second reply.
-            status = VisaGetBufferBinary(visaConnId, writeString, sizeData);
+            status = VisaGetBufferBinary(visaConnId, readBuffer, sizeData);
 
-            return writeString;
+            return readBuffer;
         }
 
         //========================================================================================
@@ -2030,7 +2030,7 @@ namespace VelreFen.QuickStep.Common.Runtime
 
         //========================================================================================
 
-        private int VisaGetBufferBinary(int VisaConnId, IntPtr readStr, int BufferSize)
+        private int VisaGetBufferBinary(int VisaConnId, IntPtr readBuffer, int BufferSize)
         {
             RuntimeFunctionType func = RuntimeFunctionType.VisaGetAvailableUntilTerminationChar;
             byte[] data = new byte[sizeof(RuntimeFunctionType) + sizeof(int) + sizeof(int)];
@@ -2046,9 +2046,9 @@ namespace VelreFen.QuickStep.Common.Runtime
 
             int retVal = Marshal.ReadInt32(valueFromRuntime);
             valueFromRuntime = IntPtr.Add(valueFromRuntime, 4);
-            // The BufferSize data bytes after the status int are copied into readStr before the
+            // The BufferSize data bytes after the status int are copied into readBuffer before the
             // reply memory is freed.
-            CopyMemory(readStr, valueFromRuntime, (uint)BufferSize);
+            CopyMemory(readBuffer, valueFromRuntime, (uint)BufferSize);
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -3328,8 +3328,8 @@ namespace VelreFen.QuickStep.Common.Runtime
             MessageMarshaler.Convert(data, ref bufferIndex, TypeName);
             MessageMarshaler.Convert(data, ref bufferIndex, (int)LogLvl);
             MessageMarshaler.Convert(data, ref bufferIndex, XmlBdfString);
-            byte[] pointer = IntPtr.Size == 8 ? BitConverter.GetBytes(Callback.ToInt64()) : BitConverter.GetBytes(Callback.ToInt32());
-            Buffer.BlockCopy(pointer, 0, data, bufferIndex, IntPtr.Size);
+            byte[] callbackBytes = IntPtr.Size == 8 ? BitConverter.GetBytes(Callback.ToInt64()) : BitConverter.GetBytes(Callback.ToInt32());
+            Buffer.BlockCopy(callbackBytes, 0, data, bufferIndex, IntPtr.Size);
             bufferIndex += IntPtr.Size;
             MessageMarshaler.Convert(data, ref bufferIndex, CoreAffinity);
             WriteRuntimeExecutionFunction(data);
@@ -3545,20 +3545,20 @@ namespace VelreFen.QuickStep.Common.Runtime
         //========================================================================================
 
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
-        public override void SendAsyncMsgString(String PortId, String Command, String data)
+        public override void SendAsyncMsgString(String PortId, String Command, String Data)
         {
             String BlockId = GetBlockId();
             RuntimeFunctionType func = RuntimeFunctionType.SendAsyncMsgString;
             // Layout: block id, port id, command and data, each UTF-8 with a terminator.
-            byte[] data2 = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(data) + 1];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(Data) + 1];
             int bufferIndex = 0;
-            MessageMarshaler.Convert(data2, ref bufferIndex, (int)func);
-            MessageMarshaler.Convert(data2, ref bufferIndex, BlockId);
-            MessageMarshaler.Convert(data2, ref bufferIndex, PortId);
-            MessageMarshaler.Convert(data2, ref bufferIndex, Command);
-            MessageMarshaler.Convert(data2, ref bufferIndex, data);
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
+            MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, PortId);
+            MessageMarshaler.Convert(data, ref bufferIndex, Command);
+            MessageMarshaler.Convert(data, ref bufferIndex, Data);
 
-            WriteRuntimeExecutionFunction(data2);
+            WriteRuntimeExecutionFunction(data);
 
             IntPtr retval = IntPtr.Zero;
             ReadRuntimeExecutionData(ref retval);
@@ -3618,19 +3618,19 @@ namespace VelreFen.QuickStep.Common.Runtime
         //========================================================================================
 
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
-        public override void SendAsyncReplyMsgString(String PortId, String Command, String data)
+        public override void SendAsyncReplyMsgString(String PortId, String Command, String Data)
         {
             String BlockId = GetBlockId();
             RuntimeFunctionType func = RuntimeFunctionType.SendAsyncReplyMsgString;
             // Layout: block id, port id, command and data, each UTF-8 with a terminator.
-            byte[] data2 = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(data) + 1];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(Data) + 1];
             int bufferIndex = 0;
-            MessageMarshaler.Convert(data2, ref bufferIndex, (int)func);
-            MessageMarshaler.Convert(data2, ref bufferIndex, BlockId);
-            MessageMarshaler.Convert(data2, ref bufferIndex, PortId);
-            MessageMarshaler.Convert(data2, ref bufferIndex, Command);
-            MessageMarshaler.Convert(data2, ref bufferIndex, data);
-            WriteRuntimeExecutionFunction(data2);
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
+            MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, PortId);
+            MessageMarshaler.Convert(data, ref bufferIndex, Command);
+            MessageMarshaler.Convert(data, ref bufferIndex, Data);
+            WriteRuntimeExecutionFunction(data);
 
             IntPtr retval = IntPtr.Zero;
             ReadRuntimeExecutionData(ref retval);
@@ -3733,18 +3733,18 @@ namespace VelreFen.QuickStep.Common.Runtime
         //========================================================================================
 
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
-        public override IntPtr SendSyncMsgString(String PortId, String Command, String data)
+        public override IntPtr SendSyncMsgString(String PortId, String Command, String Data)
         {
             String BlockId = GetBlockId();
             RuntimeFunctionType func = RuntimeFunctionType.SendSyncMsgString;
-            byte[] data2 = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(data) + 1];
+            byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Encoding.UTF8.GetByteCount(PortId) + 1 + Encoding.UTF8.GetByteCount(Command) + 1 + Encoding.UTF8.GetByteCount(Data) + 1];
             int bufferIndex = 0;
-            MessageMarshaler.Convert(data2, ref bufferIndex, (int)func);
-            MessageMarshaler.Convert(data2, ref bufferIndex, BlockId);
-            MessageMarshaler.Convert(data2, ref bufferIndex, PortId);
-            MessageMarshaler.Convert(data2, ref bufferIndex, Command);
-            MessageMarshaler.Convert(data2, ref bufferIndex, data);
-            WriteRuntimeExecutionFunction(data2);
+            MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
+            MessageMarshaler.Convert(data, ref bufferIndex, BlockId);
+            MessageMarshaler.Convert(data, ref bufferIndex, PortId);
+            MessageMarshaler.Convert(data, ref bufferIndex, Command);
+            MessageMarshaler.Convert(data, ref bufferIndex, Data);
+            WriteRuntimeExecutionFunction(data);
 
 
             IntPtr valueFromRuntime = IntPtr.Zero;
