@@ -1477,7 +1477,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             IntPtr retval = Marshal.AllocHGlobal(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1);
             // The copy starts 25 bytes into the payload and moves the bytes out of channel memory,
             // so the result remains valid after FreeChannelMemory.
-            CopyMemory(retval, IntPtr.Add(valueFromRuntime, 25), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
+            CopyMemory(retval, IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -1506,7 +1506,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // R is built through a constructor that takes one IntPtr, given a pointer 25 bytes
             // into the payload; Activator throws MissingMethodException when R has no such
             // constructor.
-            IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, 25);
+            IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1);
             object retval = Activator.CreateInstance(typeof(R), (object)ptrDatabase);
 
             // The instance has already been constructed from the payload when the channel memory
@@ -1538,7 +1538,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // The same length and offset rule as WaitForAsyncReply applies, and the caller owns
             // the returned buffer.
             IntPtr retval = Marshal.AllocHGlobal(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1);
-            CopyMemory(retval, IntPtr.Add(valueFromRuntime, 25), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
+            CopyMemory(retval, IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -3689,7 +3689,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             IntPtr retval = Marshal.AllocHGlobal(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1);
             // The result is copied from 25 bytes into the payload into new HGlobal memory the
             // caller owns; its length is the payload size minus SizeOf(MsgDataBase) minus 1.
-            CopyMemory(retval, IntPtr.Add(valueFromRuntime, 25), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
+            CopyMemory(retval, IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -3723,7 +3723,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // get data
             IntPtr retval = Marshal.AllocHGlobal(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1);
             // The copy offset, the length rule and caller ownership match SendSyncMsg.
-            CopyMemory(retval, IntPtr.Add(valueFromRuntime, 25), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
+            CopyMemory(retval, IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -3753,7 +3753,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // The result buffer follows the same rule as SendSyncMsg: new HGlobal memory, copied
             // from 25 bytes into the payload.
             IntPtr retval = Marshal.AllocHGlobal(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1);
-            CopyMemory(retval, IntPtr.Add(valueFromRuntime, 25), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
+            CopyMemory(retval, IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1), (uint)(recvSize - Marshal.SizeOf(typeof(MsgDataBase)) - 1));
 
             RuntimeChannel.FreeChannelMemory();
 
@@ -3973,7 +3973,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // R is constructed from a pointer 25 bytes into the payload, as in WaitForAsyncReply<R>,
             // before FreeChannelMemory; its constructor must take a single IntPtr, otherwise
             // Activator throws MissingMethodException.
-            IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, 25);
+            IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1);
             object retval = Activator.CreateInstance(typeof(R), (object)ptrDatabase);
 
             RuntimeChannel.FreeChannelMemory();
