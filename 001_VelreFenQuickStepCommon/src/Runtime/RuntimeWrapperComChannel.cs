@@ -265,15 +265,15 @@ namespace VelreFen.QuickStep.Common.Runtime
                                 // that is true only when ReplyIdentity is non-zero.
                                 replyDataSize = sizeof(Boolean) + sizeof(Boolean);
                                 replyData = Marshal.AllocHGlobal(replyDataSize);
-                                IntPtr tempPointer = IntPtr.Add(replyData, 0);
+                                IntPtr tempPointer = replyData;
                                 byte[] _temp;
                                 // BitConverter.GetBytes on a Boolean yields one byte, 1 for true
                                 // and 0 for false, so each copy fills exactly one slot and the
                                 // cursor moves by 1.
-                                _temp = BitConverter.GetBytes((Boolean)true);
+                                _temp = BitConverter.GetBytes(true);
                                 Marshal.Copy(_temp, 0, tempPointer, _temp.Length);
                                 tempPointer = IntPtr.Add(tempPointer, 1);
-                                _temp = BitConverter.GetBytes((Boolean)((ReplyIdentity == IntPtr.Zero) ? (Boolean)false : (Boolean)true));
+                                _temp = BitConverter.GetBytes(ReplyIdentity != IntPtr.Zero);
                                 Marshal.Copy(_temp, 0, tempPointer, _temp.Length);
                             }
                             break;
@@ -323,7 +323,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                                     // Reply layout: one status byte, then the StructSize bytes of
                                     // the marshaled header, for a total of StructSize + 1 bytes.
                                     replyData = Marshal.AllocHGlobal(replyDataSize);
-                                    IntPtr tempPointer = IntPtr.Add(replyData, 0);
+                                    IntPtr tempPointer = replyData;
 
                                     // first packet is always return code as byte.
                                     byte[] _temp;
@@ -338,8 +338,8 @@ namespace VelreFen.QuickStep.Common.Runtime
                                     // The marshaled header is staged in a managed array before it
                                     // lands in the reply buffer; both copies move StructSize
                                     // bytes.
-                                    Marshal.Copy(pUsrData, _temp, 0, (int)(databaseExtra.StructSize));
-                                    Marshal.Copy(_temp, 0, tempPointer, (int)(databaseExtra.StructSize));
+                                    Marshal.Copy(pUsrData, _temp, 0, databaseExtra.StructSize);
+                                    Marshal.Copy(_temp, 0, tempPointer, databaseExtra.StructSize);
 
                                     // Only the staging buffer is freed here; replyData stays alive
                                     // until it has been written at the end of the pass.
@@ -357,7 +357,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                                     // 5 bytes.
                                     replyDataSize = sizeof(byte) + Encoding.UTF8.GetByteCount(errMsg) + 1;
                                     replyData = Marshal.AllocHGlobal(replyDataSize);
-                                    IntPtr tempPointer = IntPtr.Add(replyData, 0);
+                                    IntPtr tempPointer = replyData;
                                     byte[] _temp;
                                     _temp = BitConverter.GetBytes(false);
                                     Marshal.Copy(_temp, 0, tempPointer, _temp.Length);
@@ -407,7 +407,7 @@ namespace VelreFen.QuickStep.Common.Runtime
                                 replyDataSize = databaseExtra.StructSize;
                                 // replyData aliases pUsrData, so the FreeHGlobal at the end of the
                                 // pass releases this buffer once it has been written.
-                                replyData = IntPtr.Add(pUsrData, 0);
+                                replyData = pUsrData;
                             }
                             break;
 
@@ -447,9 +447,9 @@ namespace VelreFen.QuickStep.Common.Runtime
                     // text, then a terminator from the zero-filled last array element.
                     replyDataSize = sizeof(byte) + Encoding.UTF8.GetByteCount(errMsg) + 1;
                     replyData = Marshal.AllocHGlobal(replyDataSize);
-                    IntPtr tempPointer = IntPtr.Add(replyData, 0);
+                    IntPtr tempPointer = replyData;
                     byte[] _temp;
-                    _temp = BitConverter.GetBytes((Boolean)false);
+                    _temp = BitConverter.GetBytes(false);
                     Marshal.Copy(_temp, 0, tempPointer, _temp.Length);
                     tempPointer = IntPtr.Add(tempPointer, 1);
                     _temp = new byte[Encoding.UTF8.GetByteCount(errMsg) + 1];
@@ -716,8 +716,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         public override int GetGlobalScpiDebugLevel()
         {
             // The level request carries the block id through RequestDataFromRuntime.
-            RuntimeFunctionType func = RuntimeFunctionType.GetGlobalScpiDebugLevel;
-            RequestDataFromRuntime(func);
+            RequestDataFromRuntime(RuntimeFunctionType.GetGlobalScpiDebugLevel);
 
             IntPtr valueFromRuntime = IntPtr.Zero;
             ReadRuntimeExecutionData(ref valueFromRuntime);
@@ -758,8 +757,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override eLogLevel GetGlobalLogLevel()
         {
-            RuntimeFunctionType func = RuntimeFunctionType.GetGlobalLogLevel;
-            RequestDataFromRuntime(func);
+            RequestDataFromRuntime(RuntimeFunctionType.GetGlobalLogLevel);
 
             IntPtr valueFromRuntime = IntPtr.Zero;
             ReadRuntimeExecutionData(ref valueFromRuntime);
@@ -802,8 +800,7 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override bool GetForceCommand()
         {
-            RuntimeFunctionType func = RuntimeFunctionType.GetForceCommand;
-            RequestDataFromRuntime(func);
+            RequestDataFromRuntime(RuntimeFunctionType.GetForceCommand);
 
             IntPtr valueFromRuntime = IntPtr.Zero;
             int recvSize = ReadRuntimeExecutionData(ref valueFromRuntime);
@@ -934,7 +931,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // StructSize is the fixed header size plus the user payload; with 16 user bytes it is
             // SizeOf(MsgDataBase) + 16.
             msgDataBase.StructSize = Marshal.SizeOf(typeof(MsgDataBase)) + size;
-            msgDataBase.BlockFunctionId = ((int)-1);
+            msgDataBase.BlockFunctionId = -1;
             // UserData always has at least one element: a size of 0 still yields a one-element
             // array.
             msgDataBase.UserData = new char[(size == 0) ? 1 : size];
@@ -955,7 +952,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             msgDataBase.SweepId = 0;
             msgDataBase.Layer = 0;
             msgDataBase.StructSize = 0;
-            msgDataBase.BlockFunctionId = ((int)-1);
+            msgDataBase.BlockFunctionId = -1;
             msgDataBase.UserData = new char[(size == 0) ? 1 : size];
 
             return msgDataBase;
@@ -975,7 +972,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             msgDataBase.Layer = (byte)eLayerLevel.Block;
             // With a 12-byte reply StructSize is SizeOf(MsgDataBase) + 11.
             msgDataBase.StructSize = Marshal.SizeOf(typeof(MsgDataBase)) + size - 1;
-            msgDataBase.BlockFunctionId = ((int)-1);
+            msgDataBase.BlockFunctionId = -1;
             msgDataBase.UserData = new char[(size == 0) ? 1 : size];
 
             return msgDataBase;
@@ -994,7 +991,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             msgDataBase.SweepId = 0;
             msgDataBase.Layer = (byte)eLayerLevel.Runtime;
             msgDataBase.StructSize = Marshal.SizeOf(typeof(MsgDataBase));
-            msgDataBase.BlockFunctionId = ((int)-1);
+            msgDataBase.BlockFunctionId = -1;
             msgDataBase.UserData = new char[1];
 
             return msgDataBase;
@@ -1507,7 +1504,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // into the payload; Activator throws MissingMethodException when R has no such
             // constructor.
             IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1);
-            object retval = Activator.CreateInstance(typeof(R), (object)ptrDatabase);
+            object retval = Activator.CreateInstance(typeof(R), ptrDatabase);
 
             // The instance has already been constructed from the payload when the channel memory
             // is released here.
@@ -2134,9 +2131,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // Two requests: the first asks how many bytes are available, the second fetches
             // exactly that many; the status of the second is returned.
             int bufferSize = VisaGetBufferSize(VisaConnId);
-            int retVal = VisaGetBuffer(VisaConnId, ref readStr, bufferSize);
-
-            return retVal;
+            return VisaGetBuffer(VisaConnId, ref readStr, bufferSize);
         }
 
         //========================================================================================
@@ -2353,7 +2348,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             byte[] temp = new byte[recvSize];
             Marshal.Copy(valueFromRuntime, temp, 0, recvSize);
             // The magnitude is the first eight payload bytes as a double.
-            double retVal = (double)BitConverter.ToDouble(temp, 0);
+            double retVal = BitConverter.ToDouble(temp, 0);
             RuntimeChannel.FreeChannelMemory();
             return retVal;
         }
@@ -2413,7 +2408,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             byte[] temp = new byte[recvSize];
             Marshal.Copy(valueFromRuntime, temp, 0, recvSize);
             // The phase is the first eight payload bytes as a double.
-            double retVal = (double)BitConverter.ToDouble(temp, 0);
+            double retVal = BitConverter.ToDouble(temp, 0);
             RuntimeChannel.FreeChannelMemory();
             return retVal;
         }
@@ -3388,10 +3383,9 @@ namespace VelreFen.QuickStep.Common.Runtime
         /// <summary> Overwritten from RuntimeWrapperBase </summary>
         public override IntPtr GetCompleteMessage(MsgDataBase CompleteMessage)
         {
-            IntPtr ptrCompleteMessage = new IntPtr();
             // The header is marshaled into new HGlobal memory of its marshaled size; the caller
             // owns it and can release it with FreeMessageRuntime.
-            ptrCompleteMessage = Marshal.AllocHGlobal(Marshal.SizeOf(CompleteMessage));
+            IntPtr ptrCompleteMessage = Marshal.AllocHGlobal(Marshal.SizeOf(CompleteMessage));
             Marshal.StructureToPtr(CompleteMessage, ptrCompleteMessage, false);
 
             return ptrCompleteMessage;
@@ -3974,7 +3968,7 @@ namespace VelreFen.QuickStep.Common.Runtime
             // before FreeChannelMemory; its constructor must take a single IntPtr, otherwise
             // Activator throws MissingMethodException.
             IntPtr ptrDatabase = IntPtr.Add(valueFromRuntime, Marshal.SizeOf(typeof(MsgDataBase)) - 1);
-            object retval = Activator.CreateInstance(typeof(R), (object)ptrDatabase);
+            object retval = Activator.CreateInstance(typeof(R), ptrDatabase);
 
             RuntimeChannel.FreeChannelMemory();
 
