@@ -3640,8 +3640,8 @@ namespace VelreFen.QuickStep.Common.Runtime
         {
             String BlockId = GetBlockId();
             RuntimeFunctionType func = RuntimeFunctionType.SendReplyMsgString;
-            // The replier handle is embedded as its raw pointer-size value after the block id; the
-            // numeric handle travels, not the memory it points to.
+            // The replier handle is embedded after the block id: the pointer-size value that
+            // Replier points at in the incoming message is copied, not the pointer itself.
             byte[] data = new byte[sizeof(RuntimeFunctionType) + Encoding.UTF8.GetByteCount(BlockId) + 1 + Marshal.SizeOf(Replier) + 1 + Encoding.UTF8.GetByteCount(Identity) + 1 + Encoding.UTF8.GetByteCount(ReplyMsg) + 1];
             int bufferIndex = 0;
             MessageMarshaler.Convert(data, ref bufferIndex, (int)func);
